@@ -407,7 +407,7 @@ namespace ZalsaTec
 			return FindLonLatQuad(mBox, out lonMin, out latMin, out lonMax, out latMax, out topLeft, out topRight, out botLeft, out botRight);
 		}
 		
-		private static bool FindLonLatQuad(List <MarkBox> mBox, out double lonMin, out double latMin, out double lonMax, out double latMax, out String messages)
+		public static bool FindLonLatQuad(List <MarkBox> mBox, out double lonMin, out double latMin, out double lonMax, out double latMax, out String messages)
 		{
 			bool retVal;
 			bool topLeft, topRight, botLeft, botRight;
@@ -585,15 +585,15 @@ namespace ZalsaTec
 		
 		public static void scrollGridView()
 		{
-			int numVis = mainForm.Dgv.DisplayedRowCount(true);
-			int firstVis = mainForm.Dgv.FirstDisplayedCell.RowIndex;
+			int numVis = mainForm.dgv.DisplayedRowCount(true);
+			int firstVis = mainForm.dgv.FirstDisplayedCell.RowIndex;
 			int lastVis = firstVis + numVis - 1;
 			
 			// Scrolls only when the current row lies outside the visible range, so the view
 			// doesn't jump.
 			if (mainForm.CurrentMarkerNum < firstVis || mainForm.CurrentMarkerNum > lastVis)
 			{
-				mainForm.Dgv.FirstDisplayedScrollingRowIndex = mainForm.CurrentMarkerNum;
+				mainForm.dgv.FirstDisplayedScrollingRowIndex = mainForm.CurrentMarkerNum;
 			}
 		}
 		
@@ -612,9 +612,9 @@ namespace ZalsaTec
 					assignWorkingBoxPanel(mainForm.CurrentMarkerNum, "marker");
 					scrollGridView();
 					
-					mainForm.Dgv.ClearSelection();
-					mainForm.Dgv.Rows[mainForm.CurrentMarkerNum].Selected = true;
-					mainForm.Dgv.CurrentCell = mainForm.dgv[1, mainForm.CurrentMarkerNum];
+					mainForm.dgv.ClearSelection();
+					mainForm.dgv.Rows[mainForm.CurrentMarkerNum].Selected = true;
+					mainForm.dgv.CurrentCell = mainForm.dgv[1, mainForm.CurrentMarkerNum];
 					
 					mainForm.ControlMarks[mainForm.CurrentMarkerNum].DrawPointsOfInterest();
 					mainForm.NavPanel.donePanning();
@@ -683,8 +683,8 @@ namespace ZalsaTec
 		mainForm.ControlMarks.Clear();
 		mainForm.CurrentMarkerNum = -1;
 		clearWorkingBoxPanel();
-		mainForm.navPanel.drawComponents(false);
-		mainForm.navPanel.Refresh();
+		mainForm.NavPanel.drawComponents(false);
+		mainForm.NavPanel.Refresh();
 		mainForm.dgv.Visible = true;
 		mainForm.WorkingBoxPanel.Visible = true;
 		

@@ -1,0 +1,91 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using ZalsaTec;
+
+namespace MapGeoref.Tests
+{
+    /// <summary>Starts the main window as Program does, and makes scans to work on.</summary>
+    static class App
+    {
+        public static readonly string Dir = Path.GetDirectoryName(typeof(App).Assembly.Location);
+
+        public static MainForm Start()
+        {
+            string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NotAquad");
+            Directory.CreateDirectory(prefs);
+            File.Copy(Path.Combine(Dir, "Preferences.xml"), Path.Combine(prefs, "Preferences.xml"), true);
+            Misc.activeRegion = new Rectangle();
+            MainForm form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>
+        /// A 600 x 600 white scan with black plus marks at (100 + 200 i, 100 + 200 j), i and j
+        /// from 0 to 2: a 2 by 2 degree graticule whose crossing (i, j) is lon -120 + i,
+        /// lat 40 - j.
+        /// </summary>
+        public static string Scan(string name)
+        {
+            string file = Path.Combine(Path.GetTempPath(), name + ".png");
+            using (Bitmap b = new Bitmap(600, 600, PixelFormat.Format24bppRgb))
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                g.Clear(Color.White);
+                for (int i = 0; i < 3; i++)
+                    for (int j = 0; j < 3; j++)
+                    {
+                        int u = 100 + 200 * i, v = 100 + 200 * j;
+                        g.FillRectangle(Brushes.Black, u - 25, v, 51, 1);
+                        g.FillRectangle(Brushes.Black, u, v - 25, 1, 51);
+                    }
+                b.Save(file, ImageFormat.Png);
+            }
+            return file;
+        }
+
+        public static Point Crossing(int i, int j) { return new Point(100 + 200 * i, 100 + 200 * j); }
+
+        /// <summary>Opens a scan with the nav image at 100%, as OpenImageForm's OK leaves it.</summary>
+        public static void Open(MainForm form, string scan)
+        {
+            ImageFile file = new ImageFile();
+            file.LoadImages(scan, scan);
+            Misc.imageFile = file;
+            form.ShowScan();
+        }
+
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>Runs action, closing each modal dialog it opens; returns the dialogs' texts.</summary>
+        public static string Dismissing(Action action)
+        {
+            string texts = "";
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f.Modal)
+                    {
+                        foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                            if (fi.FieldType == typeof(string)) texts += fi.GetValue(f) + "\n";
+                        f.DialogResult = DialogResult.OK;
+                        f.Close();
+                        break;
+                    }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Stop(); }
+            return texts;
+        }
+    }
+}

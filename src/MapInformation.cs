@@ -1368,7 +1368,7 @@ namespace ZalsaTec
         public void ApplyProj4String()
         {
             // Based on input string alone
-            string P4 = TB_Proj4.Text.Trim().ToLower();
+            string P4 = TB_Proj4.Text.Trim();
             RB_Proj4.Checked = true;
 
             // projList ends with exactly one projection, even after a failed parse.

@@ -19,6 +19,7 @@ namespace MapGeoref.Tests
             Directory.CreateDirectory(prefs);
             File.Copy(Path.Combine(Dir, "Preferences.xml"), Path.Combine(prefs, "Preferences.xml"), true);
             Misc.activeRegion = new Rectangle();
+            Misc.imageFile = new ImageFile();
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();
@@ -58,6 +59,52 @@ namespace MapGeoref.Tests
             file.LoadImages(scan, scan);
             Misc.imageFile = file;
             form.ShowScan();
+        }
+
+        /// <summary>Applies an EPSG code in the Map Information tab, as a user does.</summary>
+        public static string UseEpsg(MainForm form, string code)
+        {
+            Find<TabControl>(form, "Tabs").SelectedIndex = 1;
+            Application.DoEvents();
+            Find<TextBox>(form.MapInfo.MapInfoHolder, "TB_Epsg").Text = code;
+            string said = Dismissing(() => Find<Button>(form.MapInfo.MapInfoHolder, "BTN_ApplyEpsg").PerformClick());
+            Find<TabControl>(form, "Tabs").SelectedIndex = 0;
+            Application.DoEvents();
+            return said;
+        }
+
+        /// <summary>Add-mark mode, then a click on the map view over scan pixel uv.</summary>
+        public static void ClickMark(MainForm form, Point uv)
+        {
+            Point p = (Point)typeof(NavigationPanel).GetMethod("mapToScreen", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form.NavPanel, new object[] { uv });
+            form.NavPanel.addControlPointButtonPressed();
+            Raise(form.NavPanel.mouseTrackPanel, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X - form.NavPanel.Width, p.Y - form.NavPanel.Height, 0));
+        }
+
+        /// <summary>Types text into a grid cell and leaves it.</summary>
+        public static void Type(MainForm form, int row, string column, string text)
+        {
+            form.dgv.Rows[row].Cells[column].Value = text;
+            Raise(form.dgv, "OnCellLeave", new DataGridViewCellEventArgs(form.dgv.Columns[column].Index, row));
+        }
+
+        /// <summary>Four marks on the corner crossings of the scan's graticule, with their lon/lat.</summary>
+        public static void CornerMarks(MainForm form)
+        {
+            int row = 0;
+            foreach (Point ij in new[] { new Point(0, 0), new Point(2, 0), new Point(0, 2), new Point(2, 2) })
+            {
+                ClickMark(form, Crossing(ij.X, ij.Y));
+                Type(form, row, "Longitude", (-120 + ij.X).ToString());
+                Type(form, row++, "Latitude", (40 - ij.Y).ToString());
+            }
+        }
+
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+                .Invoke(control, new object[] { e });
         }
 
         public static T Find<T>(Control root, string name) where T : Control

@@ -1,0 +1,40 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+using ZalsaTec;
+
+namespace MapGeoref.Tests
+{
+    public class MapViewTests
+    {
+        [Fact]
+        public void MarksAreAddedByClickingTypedInDmsFittedAndMovedInTheWorkingBox()
+        {
+            MainForm form = App.Start();
+            App.Open(form, App.Scan("mapview"));
+            App.UseEpsg(form, "4326");
+            App.CornerMarks(form);
+            Assert.Equal(DMSDD.ToDisplayString(-120, true), form.dgv.Rows[0].Cells["Longitude"].Value);
+
+            App.ClickMark(form, App.Crossing(1, 1));
+            Assert.Equal(5, form.dgv.RowCount);
+            Assert.Equal(new Pointd(-119, 39), form.ControlMarks[4].MarkLonLat);
+            Assert.Equal(new Point(300, 300), form.ControlMarks[4].MarkUV);
+            Assert.True(form.LSfit.IsValid);
+            for (int i = 0; i < 5; i++) Assert.True((double)form.dgv.Rows[i].Cells["Error"].Value < 1);
+            Assert.StartsWith("RMS", form.LblGridView.Text);
+
+            MarkBox current = form.ControlMarks[form.CurrentMarkerNum];
+            Assert.Same(current, form.WorkingBoxPanel.Controls[0]);
+            App.Raise(current, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 110, 100, 0));
+            Assert.Equal(new Point(310, 300), current.MarkUV);
+            Assert.Equal(310, form.dgv.Rows[4].Cells["U"].Value);
+            Assert.True((double)form.dgv.Rows[4].Cells["Error"].Value > 5);
+
+            App.Type(form, 4, "Longitude", "-119 30");
+            Assert.Equal(DMSDD.ToDisplayString(-119.5, true), form.dgv.Rows[4].Cells["Longitude"].Value);
+            Assert.True((double)form.dgv.Rows[4].Cells["Error"].Value > 40);
+            Assert.Contains("Save the control marks first?", App.Dismissing(form.Close));
+        }
+    }
+}

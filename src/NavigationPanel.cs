@@ -271,7 +271,7 @@ namespace ZalsaTec
             // The grid is drawn only with a valid fit. Otherwise the undeformed image is restored.
             if (mainForm.LSfit.IsValid)
             {
-                mapImage = mapImageNoDeformation;
+                mapImage = (Bitmap)mapImageNoDeformation.Clone();
 
             Graphics graph = Graphics.FromImage((Bitmap)mapImage);
             int x0,y0,x1,y1;
@@ -843,9 +843,9 @@ namespace ZalsaTec
             int navMidX = navImage.Width / 2;
             int navMidY = navImage.Height / 2;
 
-            // Sampling always uses the undeformed map. The grid is redrawn afterwards if wanted.
+            // The grid, when wanted, is drawn on a fresh copy of the undeformed map before sampling.
             if (mainForm.WantDeformationGrid)
-                mapImage = mapImageNoDeformation;
+                DrawDeformationGrid();
 
             // Both bitmaps are locked as 24bpp, so each BmpPixel copy moves one 3-byte pixel.
             BitmapData mapData = mapImage.LockBits(new Rectangle(0, 0, mapW, mapH),
@@ -923,9 +923,6 @@ namespace ZalsaTec
             // The region and marker outlines are drawn on top of the copied pixels, so they must
             // come after UnlockBits.
             markerImage = drawControlRegionWindows(drawActiveRegion(navImage));
-
-            if (mainForm.WantDeformationGrid)
-                DrawDeformationGrid();
             
             return markerImage;                 //telling that the view layer has been updated
         }

@@ -35,9 +35,12 @@ namespace Mapack
     {
         readonly bool nonSingular;
 
-        public LuDecomposition(Matrix a) { nonSingular = a.Rows >= a.Columns && a.M.Rank() == a.Columns; }
+        public LuDecomposition(Matrix a)
+        {
+            nonSingular = a.Rows >= a.Columns && a.M.ForAll(x => !double.IsNaN(x) && !double.IsInfinity(x)) && a.M.Rank() == a.Columns;
+        }
 
-        /// <summary>True when the matrix has full column rank.</summary>
+        /// <summary>True when the matrix has full column rank (and only finite values).</summary>
         public bool NonSingular { get { return nonSingular; } }
     }
 

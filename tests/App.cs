@@ -29,7 +29,7 @@ namespace MapGeoref.Tests
         /// <summary>
         /// A 600 x 600 white scan with black plus marks at (100 + 200 i, 100 + 200 j), i and j
         /// from 0 to 2: a 2 by 2 degree graticule whose crossing (i, j) is lon -120 + i,
-        /// lat 40 - j.
+        /// lat 40 - j; and a top left corner mark at (200, 450).
         /// </summary>
         public static string Scan(string name)
         {
@@ -45,6 +45,8 @@ namespace MapGeoref.Tests
                         g.FillRectangle(Brushes.Black, u - 25, v, 51, 1);
                         g.FillRectangle(Brushes.Black, u, v - 25, 1, 51);
                     }
+                g.FillRectangle(Brushes.Black, 200, 450, 26, 1);     // a top left corner at (200, 450)
+                g.FillRectangle(Brushes.Black, 200, 450, 1, 26);
                 b.Save(file, ImageFormat.Png);
             }
             return file;

@@ -99,10 +99,11 @@ namespace ZalsaTec
             string p4 = Projections[row, 1];
             if (row == Find("UTM"))
                 p4 += " +zone=" + Math.Abs(zone) + (zone < 0 ? " +south" : "");
+            else if (row == Find("Mercator"))
+                p4 += Parm("lon_0", lon0) + Parm("lat_ts", lat0) + Parm("x_0", fe) + Parm("y_0", fn);
             else
             {
                 p4 += Parm("lat_0", lat0) + Parm("lon_0", lon0) + Parm("lat_1", lat1) + Parm("lat_2", lat2);
-                if (Projections[row, 2].Contains("lat_ts")) p4 = Projections[row, 1] + Parm("lon_0", lon0) + Parm("lat_ts", lat0);
                 if (row == Find("Transverse Mercator")) p4 += Parm("k", scale);
                 p4 += Parm("x_0", fe) + Parm("y_0", fn);
             }

@@ -93,7 +93,17 @@ namespace MapGeoref.Tests
             App.Dismissing(() => App.Find<Button>(holder, "BTN_ApplyMapParameters").PerformClick());
             Assert.Equal(new[] { "Albers Equal Area", "Lambert Conformal Conic", "Lambert Azimuthal Equal Area" },
                 form.MapInfo.ProjList.ConvertAll(p => p.XYname));
-            form.Close();
+
+            // A fit ranks the candidates and applies the best as a PROJ.4 string.
+            App.Find<TabControl>(form, "Tabs").SelectedIndex = 0;
+            App.Open(form, App.Scan("bestfit"));
+            string ranking = App.Dismissing(() => App.CornerMarks(form));
+            Assert.Contains("Albers Equal Area", ranking);
+            Assert.Contains("Lambert Azimuthal Equal Area", ranking);
+            Assert.Single(form.MapInfo.ProjList);
+            Assert.True(form.MapInfo.RBProj4Checked);
+            Assert.True(form.LSfit.IsValid);
+            App.Dismissing(form.Close);
         }
 
         [Fact]

@@ -238,7 +238,15 @@ namespace ZalsaTec
         void OpenScanImage_Click(object sender, EventArgs e)
         {
             OpenImageForm form = new OpenImageForm();
-            if (form.ShowDialog() == DialogResult.OK && Misc.imageFile.ThumbImage != null) ShowScan();
+            if (form.ShowDialog() != DialogResult.OK) return;
+            if (Misc.imageFile.ThumbImage == null)
+            {
+                // Mono's System.Drawing does not map the backslashes of the nav image's path.
+                double dpi = Misc.imageFile.DPI;
+                Misc.imageFile.LoadImages(form.ScanFileName, form.NavFileName.Replace('\\', Path.DirectorySeparatorChar));
+                Misc.imageFile.DPI = dpi;
+            }
+            if (Misc.imageFile.ThumbImage != null) ShowScan();
         }
 
         /// <summary>Shows the scan that Misc.imageFile holds; marks of an earlier scan go.</summary>

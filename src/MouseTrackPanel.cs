@@ -24,6 +24,8 @@ namespace ZalsaTec
 
         private bool isMouseDown = false;
         public bool isZooming = false;
+        // Mono has no WS_EX_TRANSPARENT: there the map beneath is drawn as this panel's background.
+        private static readonly bool noTransparency = Type.GetType("Mono.Runtime") != null;
 
         public MouseTrackPanel()
         {
@@ -76,6 +78,15 @@ namespace ZalsaTec
             this.mapBox = mapBox;
             this.thisParent = thisParent;
             mainForm = thisParent.mainForm;
+            if (noTransparency)
+            {
+                mapBox.Paint -= mapBox_Paint;
+                mapBox.Paint += mapBox_Paint;
+            }
+        }
+        private void mapBox_Paint(object sender, PaintEventArgs e)
+        {
+            Invalidate();
         }
         //-----------------------------
         //---- Handle mouse events ----
@@ -227,10 +238,12 @@ namespace ZalsaTec
             }
         }
         /// <summary>
-        /// Left empty so BackColor is never painted over the map underneath.
+        /// Paints no BackColor, so the map underneath shows.
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
+            if (noTransparency && mapBox != null && mapBox.Image != null)
+                e.Graphics.DrawImageUnscaled(mapBox.Image, mapBox.Left - Left, mapBox.Top - Top);
         }
     }
 }

@@ -58,6 +58,16 @@ namespace MapGeoref.Tests
             Assert.Equal(20, aux.Split(new[] { "<Double>" }, System.StringSplitOptions.None).Length - 1);
             Assert.Contains("<Double>-119</Double> <Double>39</Double>", aux);
 
+            Georef georef = form.MakeGeoref();
+            Assert.Equal(Path.GetDirectoryName(scan) + "\\", georef.outputFolder);
+            File.Delete(Path.GetTempPath() + "batch1.bat");
+            // The batch is written, then started: a Windows step that Mono cannot run.
+            try { typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(georef, null); }
+            catch (TargetInvocationException) { }
+            string batch = File.ReadAllText(Path.GetTempPath() + "batch1.bat");
+            Assert.Equal(5, batch.Split(new[] { " -GCP " }, System.StringSplitOptions.None).Length - 1);
+            Assert.Contains(" -GCP 300 300 -119.000 39.000", batch);
+
             ToolStripMenuItem grid = (ToolStripMenuItem)typeof(MainForm).GetField("DeformationGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
             grid.Checked = true;
             Assert.True(RedPixels(form) > 100);

@@ -3,6 +3,8 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build MapGeoref.slnx -c Release -nologo -v q || exit 1
+# The tests write their own preferences file, in a folder of their own.
+export XDG_DATA_HOME=$(mktemp -d)
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 cd tests/bin/Release/net48
 MONO_IOMAP=all xvfb-run -a mono "$runner" MapGeoref.Tests.dll -noshadow -parallel none 2>&1 | tee /tmp/xunit.log

@@ -60,6 +60,7 @@ namespace MapGeoref.Tests
 
             Georef georef = form.MakeGeoref();
             Assert.Equal(Path.GetDirectoryName(scan) + "\\", georef.outputFolder);
+            Assert.Equal("Projected and rotated 0.00 degrees to match scan orientation", App.Find<CheckBox>(georef, "cb_Rotated").Text);
             File.Delete(Path.GetTempPath() + "batch1.bat");
             // The batch is written, then started: a Windows step that Mono cannot run.
             try { typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(georef, null); }

@@ -22,6 +22,7 @@ namespace MapGeoref.Tests
             Assert.Equal(new Point(300, 300), form.ControlMarks[4].MarkUV);
             Assert.True(form.LSfit.IsValid);
             for (int i = 0; i < 5; i++) Assert.True((double)form.dgv.Rows[i].Cells["Error"].Value < 1);
+            Assert.Equal(form.Preferences.Threshold1Color, form.dgv.Rows[0].Cells["Error"].Style.BackColor);
             Assert.StartsWith("RMS", form.LblGridView.Text);
 
             MarkBox current = form.ControlMarks[form.CurrentMarkerNum];
@@ -34,6 +35,7 @@ namespace MapGeoref.Tests
             App.Type(form, 4, "Longitude", "-119 30");
             Assert.Equal(DMSDD.ToDisplayString(-119.5, true), form.dgv.Rows[4].Cells["Longitude"].Value);
             Assert.True((double)form.dgv.Rows[4].Cells["Error"].Value > 40);
+            Assert.Equal(form.Preferences.Threshold4Color, form.dgv.Rows[4].Cells["Error"].Style.BackColor);
             Assert.Contains("Save the control marks first?", App.Dismissing(form.Close));
         }
     }

@@ -257,7 +257,6 @@ namespace ZalsaTec
             LSfit.IsValid = false;
             NavPanel.setNavImage(ThumbImage);
             Misc.alignComponents(this, EventArgs.Empty);
-            NavPanel.drawComponents(true);
             Text = "Map Georeferencer - " + Path.GetFileName(Misc.imageFile.ScanFileName);
         }
 

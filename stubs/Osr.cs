@@ -31,6 +31,12 @@ namespace OSGeo.OSR
         [DllImport(Lib)] internal static extern IntPtr OCTNewCoordinateTransformation(IntPtr from, IntPtr to);
         [DllImport(Lib)] internal static extern int OCTTransform(IntPtr h, int count, double[] x, double[] y, double[] z);
         [DllImport(Lib)] internal static extern void VSIFree(IntPtr p);
+        [DllImport(Lib)] internal static extern void CPLPushErrorHandler(ErrorHandler handler);
+        [DllImport(Lib)] internal static extern void CPLPopErrorHandler();
+
+        internal delegate void ErrorHandler(int errClass, int errNo, IntPtr message);
+        /// <summary>Keeps GDAL quiet while a code is tried that may not exist.</summary>
+        internal static readonly ErrorHandler Quiet = delegate { };
 
         /// <summary>Copies a string GDAL allocated, then frees it.</summary>
         internal static string Take(IntPtr p)
@@ -90,8 +96,10 @@ namespace OSGeo.OSR
         /// <summary>EPSG code; a code EPSG lacks is looked up as an ESRI code (such as 102003).</summary>
         public int ImportFromEPSG(int code)
         {
+            Native.CPLPushErrorHandler(Native.Quiet);
             int err = Native.OSRImportFromEPSG(Handle, code);
             if (err != 0 && Native.OSRSetFromUserInput(Handle, "ESRI:" + code) == 0) err = 0;
+            Native.CPLPopErrorHandler();
             return err;
         }
 

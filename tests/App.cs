@@ -103,6 +103,17 @@ namespace MapGeoref.Tests
             }
         }
 
+        /// <summary>A started window on scan, in EPSG 4326, with the four corner marks and one at crossing (1, 1).</summary>
+        public static MainForm FiveMarks(string scan)
+        {
+            MainForm form = Start();
+            Open(form, scan);
+            UseEpsg(form, "4326");
+            CornerMarks(form);
+            ClickMark(form, Crossing(1, 1));
+            return form;
+        }
+
         public static void Raise(Control control, string method, EventArgs e)
         {
             control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)

@@ -10,21 +10,11 @@ namespace MapGeoref.Tests
 {
     public class FileTests
     {
-        static MainForm FiveMarks(string scan)
-        {
-            MainForm form = App.Start();
-            App.Open(form, scan);
-            App.UseEpsg(form, "4326");
-            App.CornerMarks(form);
-            App.ClickMark(form, App.Crossing(1, 1));
-            return form;
-        }
-
         [Fact]
         public void SavedControlPointsOpenAgainWithTheSameFit()
         {
             string scan = App.Scan("points"), file = Path.Combine(Path.GetTempPath(), "points.txt");
-            MainForm form = FiveMarks(scan);
+            MainForm form = App.FiveMarks(scan);
             form.SaveControlPointsFile(file);
             Assert.True(form.marksSaved);
             string fit = form.LblGridView.Text;
@@ -49,7 +39,7 @@ namespace MapGeoref.Tests
         public void AuxXmlListsEveryMarkAndTheDeformationGridComesAndGoes()
         {
             string scan = App.Scan("aux");
-            MainForm form = FiveMarks(scan);
+            MainForm form = App.FiveMarks(scan);
             ToolStripMenuItem saveAux = (ToolStripMenuItem)typeof(MainForm).GetField("SaveAuxXml", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
             App.Dismissing(saveAux.PerformClick);
             string aux = File.ReadAllText(scan + ".aux.xml");

@@ -11,11 +11,7 @@ namespace MapGeoref.Tests
         [Fact]
         public void SettingsApplyToMarksAtOnceAndTheMarkColourChooserShowsTheCurrentMark()
         {
-            MainForm form = App.Start();
-            App.Open(form, App.Scan("prefs"));
-            App.UseEpsg(form, "4326");
-            App.CornerMarks(form);
-            App.ClickMark(form, App.Crossing(1, 1));
+            MainForm form = App.FiveMarks(App.Scan("prefs"));
             App.Find<TabControl>(form, "Tabs").SelectedIndex = 2;
             Application.DoEvents();
 

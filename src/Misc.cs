@@ -586,7 +586,7 @@ namespace ZalsaTec
 		public static void scrollGridView()
 		{
 			int numVis = mainForm.dgv.DisplayedRowCount(true);
-			int firstVis = mainForm.dgv.FirstDisplayedCell.RowIndex;
+			int firstVis = mainForm.dgv.FirstDisplayedScrollingRowIndex;
 			int lastVis = firstVis + numVis - 1;
 			
 			// Scrolls only when the current row lies outside the visible range, so the view
@@ -626,9 +626,12 @@ namespace ZalsaTec
 			if (mainForm.CurrentMarkerNum >= 0)
 			{
 				// The mark and its grid row are removed at the same index to keep the two lists
-				// aligned.
-				mainForm.ControlMarks.RemoveAt(mainForm.CurrentMarkerNum);
-				mainForm.dgv.Rows.RemoveAt(mainForm.CurrentMarkerNum);
+				// aligned. The row goes first: the grid leaves its current cell (which reads every row
+				// back into the marks) and enters another row while the row is removed.
+				int deleted = mainForm.CurrentMarkerNum;
+				mainForm.dgv.Rows.RemoveAt(deleted);
+				mainForm.ControlMarks.RemoveAt(deleted);
+				mainForm.CurrentMarkerNum = deleted;
 				
 				if (mainForm.ControlMarks.Count < 3) mainForm.BtnFit.Enabled = false; else mainForm.BtnFit.Enabled = true;
 				if (mainForm.ControlMarks.Count < 1) mainForm.SaveControlPoints.Enabled = false; 
@@ -679,7 +682,7 @@ namespace ZalsaTec
 		mainForm.dgv.Visible = false;
 		mainForm.WorkingBoxPanel.Visible = false;
 		// Grid rows are cleared before the marks, with both controls hidden during the reset.
-		mainForm.dgv.RowCount = 0;
+		mainForm.dgv.Rows.Clear();
 		mainForm.ControlMarks.Clear();
 		mainForm.CurrentMarkerNum = -1;
 		clearWorkingBoxPanel();

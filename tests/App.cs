@@ -125,8 +125,8 @@ namespace MapGeoref.Tests
             return (T)root.Controls.Find(name, true)[0];
         }
 
-        /// <summary>Runs action, closing each modal dialog it opens; returns the dialogs' texts.</summary>
-        public static string Dismissing(Action action)
+        /// <summary>Runs action, answering each modal dialog it opens; returns the dialogs' texts.</summary>
+        public static string Dismissing(Action action, DialogResult answer = DialogResult.OK)
         {
             string texts = "";
             Timer timer = new Timer { Interval = 100 };
@@ -137,7 +137,7 @@ namespace MapGeoref.Tests
                     {
                         foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                             if (fi.FieldType == typeof(string)) texts += fi.GetValue(f) + "\n";
-                        f.DialogResult = DialogResult.OK;
+                        f.DialogResult = answer;
                         f.Close();
                         break;
                     }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using ZalsaTec;
@@ -37,6 +38,43 @@ namespace MapGeoref.Tests
             Assert.True((double)form.dgv.Rows[4].Cells["Error"].Value > 40);
             Assert.Equal(form.Preferences.Threshold4Color, form.dgv.Rows[4].Cells["Error"].Style.BackColor);
             Assert.Contains("Save the control marks first?", App.Dismissing(form.Close));
+        }
+
+        static void Key(MainForm form, Keys key)
+        {
+            object[] args = { new Message(), key };
+            typeof(NavigationPanel).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.NavPanel, args);
+        }
+
+        [Fact]
+        public void DeletingAMarkAndSteppingByKeyKeepMarksGridAndCurrentMarkTogether()
+        {
+            MainForm form = App.FiveMarks(App.Scan("delete"));
+            Key(form, Keys.Tab);
+            Assert.Equal(0, form.CurrentMarkerNum);
+            Key(form, Keys.Tab);
+            Assert.Equal(1, form.CurrentMarkerNum);
+            Assert.True(form.dgv.Rows[1].Selected);
+            Assert.Same(form.ControlMarks[1], form.WorkingBoxPanel.Controls[0]);
+
+            typeof(DGV).GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form.dgv, new object[] { new MenuItem("Delete Control Point"), System.EventArgs.Empty });
+            Assert.Equal(4, form.ControlMarks.Count);
+            Assert.Equal(4, form.dgv.RowCount);
+            Assert.Equal(0, form.CurrentMarkerNum);
+            Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(2, 0));
+            for (int i = 0; i < 4; i++) Assert.Equal(form.ControlMarks[i].MarkUV.X, form.dgv.Rows[i].Cells["U"].Value);
+            Assert.True(form.LSfit.IsValid);
+
+            Key(form, Keys.Back);
+            Assert.Equal(3, form.CurrentMarkerNum);
+            Assert.True(form.dgv.Rows[3].Selected);
+
+            Assert.Contains("Remove all 4 control points?", App.Dismissing(() => form.dgv.GetType().GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form.dgv, new object[] { new MenuItem("Delete All Control Points"), System.EventArgs.Empty }), DialogResult.Yes));
+            Assert.Empty(form.ControlMarks);
+            Assert.Equal(0, form.dgv.RowCount);
+            App.Dismissing(form.Close);
         }
     }
 }

@@ -194,7 +194,7 @@ namespace ZalsaTec
     /// </summary>
     private void this_LostFocus(object sender, EventArgs e)
     {
-      Dispose();
+      if (!Disposing) Dispose();
     }
 
     /// <summary>

@@ -1,4 +1,8 @@
+using System;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 using ZalsaTec;
 
@@ -73,6 +77,28 @@ namespace MapGeoref.Tests
             Assert.Contains("Missing bottom right", said);
             Assert.DoesNotContain("Missing top left", said);
             Assert.Equal(4, form.ControlMarks.Count);
+            App.Dismissing(form.Close);
+        }
+
+        [Fact]
+        public void APickInTheMarkTypePaletteSetsTheCellAndTheMarkAndLeavingItCancels()
+        {
+            MainForm form = App.FiveMarks(App.Scan("palette"));
+            DataGridViewCell cell = form.dgv.Rows[2].Cells["Mark Type"];
+            App.Raise(form.dgv, "OnCellClick", new DataGridViewCellEventArgs(cell.ColumnIndex, 2));
+            Form palette = Application.OpenForms.OfType<Form>().Single(f => f.GetType().Name == "MarkTypePanel");
+            palette.GetType().GetMethod("button_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(palette, new[] { palette.GetType().GetField("buttonTopTee", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(palette), EventArgs.Empty });
+            Assert.True(palette.IsDisposed);
+            Assert.Equal("TopTee", cell.Tag);
+            Misc.UpdateMarksFromDataView();
+            Assert.Equal(MarkType.TopTee, form.ControlMarks[2].Type);
+
+            App.Raise(form.dgv, "OnCellClick", new DataGridViewCellEventArgs(cell.ColumnIndex, 2));
+            palette = Application.OpenForms.OfType<Form>().Single(f => f.GetType().Name == "MarkTypePanel");
+            App.Raise(palette, "OnLostFocus", EventArgs.Empty);
+            Assert.True(palette.IsDisposed);
+            Assert.Equal("TopTee", cell.Tag);
             App.Dismissing(form.Close);
         }
     }

@@ -256,6 +256,7 @@ namespace ZalsaTec
             Misc.activeRegion = new Rectangle();
             LSfit.IsValid = false;
             NavPanel.setNavImage(ThumbImage);
+            Preferences.markDisplayWindowSize.DPI = Preferences.markSearchRadius.DPI = Preferences.markSize.DPI = (int)Math.Round(Misc.imageFile.DPI);
             Misc.alignComponents(this, EventArgs.Empty);
             Text = "Map Georeferencer - " + Path.GetFileName(Misc.imageFile.ScanFileName);
         }

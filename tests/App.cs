@@ -55,10 +55,11 @@ namespace MapGeoref.Tests
         public static Point Crossing(int i, int j) { return new Point(100 + 200 * i, 100 + 200 * j); }
 
         /// <summary>Opens a scan with the nav image at 100%, as OpenImageForm's OK leaves it.</summary>
-        public static void Open(MainForm form, string scan)
+        public static void Open(MainForm form, string scan, double dpi = 0)
         {
             ImageFile file = new ImageFile();
             file.LoadImages(scan, scan);
+            if (dpi > 0) file.DPI = dpi;
             Misc.imageFile = file;
             form.ShowScan();
         }

@@ -27,5 +27,20 @@ namespace MapGeoref.Tests
             Assert.Equal(Color.Black.ToArgb(), shown.GetPixel(100, 100).ToArgb());
             App.Dismissing(form.Close);
         }
+
+        [Fact]
+        public void SizesInInchesFollowTheScansDpi()
+        {
+            MainForm form = App.Start();
+            App.Open(form, App.Scan("dpi"), 300);
+            App.ClickMark(form, App.Crossing(1, 1));
+            App.Find<TabControl>(form, "Tabs").SelectedIndex = 2;
+            Application.DoEvents();
+            TextBox size = App.Find<TextBox>(form.prefLayoutPanel, "TBX_DisplayWindowSize");
+            size.Text = "0.5in";
+            Assert.Equal("", App.Dismissing(() => App.Raise(size, "OnLostFocus", System.EventArgs.Empty)));
+            Assert.Equal(new Size(150, 150), form.ControlMarks[0].Size);
+            App.Dismissing(form.Close);
+        }
     }
 }

@@ -110,7 +110,8 @@ namespace ZalsaTec
             }
             else
             {
-                // Quoted because the tool path and file paths may contain spaces.
+                // Quoted because the tool path and file paths may contain spaces. The tool is started
+                // by its plain name, which Windows and Mono both take whole; Mono finds no quoted one.
                 string p1 = "\"" + GDALtools.GDAL_Translate + "\"";
 
                 string p2 = " -of gtiff ";
@@ -118,7 +119,7 @@ namespace ZalsaTec
                 if (outSize != "100")
                     p2 += "-outsize " + outSize + "% " + outSize + "% ";
                 p2 += " \"" + ScanFileName + "\"  \"" + NavFileName + "\"";
-                using (var p = System.Diagnostics.Process.Start(p1, p2))
+                using (var p = System.Diagnostics.Process.Start(GDALtools.GDAL_Translate, p2))
                 {
                     // Blocks the UI thread, polling every half second, until the conversion
                     // process exits.

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -99,6 +101,68 @@ namespace MapGeoref.Tests
             Assert.Equal(45, info.lat0);
             Assert.Equal(new Pointd(500080, 3999940), info.LR);
             Assert.Throws<System.ApplicationException>(() => Gdal.Open(tif + ".missing", Access.GA_ReadOnly));
+        }
+
+        [Fact]
+        public void OpenScanImageMakesAHalfSizeNavImageAndMarksLandOnScanPixels()
+        {
+            string scan = Path.Combine(Path.GetTempPath(), "openscan.png"), nav = Path.Combine(Path.GetTempPath(), "NotAquad", "openscan_50.png");
+            using (Bitmap b = new Bitmap(4400, 3300, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Black, 1950, 1498, 101, 4);
+                g.FillRectangle(Brushes.Black, 1998, 1450, 4, 101);
+                b.Save(scan, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            File.Delete(nav);
+            MainForm form = App.Start();
+            string preselected = null;
+            bool busy = false;
+            int clicks = 0;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                FieldInfo owner = top == null ? null : top.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (owner != null && owner.GetValue(top) is FileDialog)
+                {
+                    Get<Control>(owner.GetValue(top), typeof(FileDialog), "fileNameComboBox").Text = scan;
+                    Get<Button>(owner.GetValue(top), typeof(FileDialog), "openSaveButton").PerformClick();
+                }
+                else if (top is NeedImageDPI)
+                {
+                    App.Find<TextBox>(top, "TBX_dpi").Text = "300";
+                    App.Find<Button>(top, "BTN_OK").PerformClick();
+                }
+                else if (top is OpenImageForm && !busy)
+                {
+                    if (++clicks > 5) { top.Close(); return; }     // a step that fails would repeat for ever
+                    Button load = App.Find<Button>(top, "BTN_LoadScan"), make = App.Find<Button>(top, "BTN_MakeNavImage"), ok = App.Find<Button>(top, "BTN_Ok");
+                    Button next = ok.Enabled ? ok : make.Enabled ? make : load;
+                    if (next == make) preselected = App.Find<ComboBox>(top, "CB_NavSize").Text;
+                    busy = true;
+                    top.BeginInvoke(new Action(() => { next.PerformClick(); busy = false; }));
+                }
+                else if (top != null) top.Close();
+            };
+            timer.Start();
+            try { Get<ToolStripMenuItem>(form, typeof(MainForm), "OpenScanImage").PerformClick(); }
+            finally { timer.Stop(); }
+
+            Assert.StartsWith(" 50% (2200 x 1650)", preselected);
+            Assert.True(File.Exists(nav));
+            Assert.Equal(300, Misc.imageFile.DPI);
+            Assert.Equal(new Size(2200, 1650), Misc.imageFile.ThumbImage.Size);
+            Assert.Equal(Color.Black.ToArgb(), Misc.imageFile.ThumbImage.GetPixel(1000, 750).ToArgb());
+            App.ClickMark(form, new Point(2000, 1500));
+            Assert.Equal(new Point(2000, 1500), form.ControlMarks[0].MarkUV);
+            App.Dismissing(form.Close);
+        }
+
+        static T Get<T>(object o, Type type, string field)
+        {
+            return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
     }
 }

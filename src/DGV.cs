@@ -51,6 +51,14 @@ namespace ZalsaTec {
             } else
                 return base.ProcessCmdKey(ref msg, keyData);
         }
+
+        /// <summary>
+        /// An edit begins only while the grid holds the focus, as EditOnEnter does on .NET; Mono's grid
+        /// would begin one, and take the keyboard, whenever the map view sets the current cell.
+        /// </summary>
+        public override bool BeginEdit(bool selectAll) {
+            return ContainsFocus && base.BeginEdit(selectAll);
+        }
      
         /// <summary>
         /// A right click first makes the clicked row the current mark, so the context menu acts on

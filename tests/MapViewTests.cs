@@ -50,27 +50,38 @@ namespace MapGeoref.Tests
         public void DeletingAMarkAndSteppingByKeyKeepMarksGridAndCurrentMarkTogether()
         {
             MainForm form = App.FiveMarks(App.Scan("delete"));
+            Control map = form.NavPanel.mouseTrackPanel;
+            map.Focus();
             Key(form, Keys.Tab);
             Assert.Equal(0, form.CurrentMarkerNum);
             Key(form, Keys.Tab);
             Assert.Equal(1, form.CurrentMarkerNum);
             Assert.True(form.dgv.Rows[1].Selected);
             Assert.Same(form.ControlMarks[1], form.WorkingBoxPanel.Controls[0]);
-
-            typeof(DGV).GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form.dgv, new object[] { new MenuItem("Delete Control Point"), System.EventArgs.Empty });
+            Assert.False(form.dgv.IsCurrentCellInEditMode);
+            Assert.True(map.Focused);
+            Key(form, Keys.Delete);
             Assert.Equal(4, form.ControlMarks.Count);
             Assert.Equal(4, form.dgv.RowCount);
             Assert.Equal(0, form.CurrentMarkerNum);
             Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(2, 0));
             for (int i = 0; i < 4; i++) Assert.Equal(form.ControlMarks[i].MarkUV.X, form.dgv.Rows[i].Cells["U"].Value);
             Assert.True(form.LSfit.IsValid);
+            Assert.False(form.dgv.IsCurrentCellInEditMode);
+            Assert.True(map.Focused);
+            Key(form, Keys.Delete);
+            Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(0, 0));
+            Assert.True(map.Focused);
 
             Key(form, Keys.Back);
-            Assert.Equal(3, form.CurrentMarkerNum);
-            Assert.True(form.dgv.Rows[3].Selected);
+            Assert.Equal(2, form.CurrentMarkerNum);
+            Assert.True(form.dgv.Rows[2].Selected);
+            typeof(DGV).GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form.dgv, new object[] { new MenuItem("Delete Control Point"), System.EventArgs.Empty });
+            Assert.Equal(2, form.dgv.RowCount);
+            Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(1, 1));
 
-            Assert.Contains("Remove all 4 control points?", App.Dismissing(() => form.dgv.GetType().GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+            Assert.Contains("Remove both control points?", App.Dismissing(() => form.dgv.GetType().GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(form.dgv, new object[] { new MenuItem("Delete All Control Points"), System.EventArgs.Empty }), DialogResult.Yes));
             Assert.Empty(form.ControlMarks);
             Assert.Equal(0, form.dgv.RowCount);

@@ -46,6 +46,13 @@ namespace MapGeoref.Tests
             typeof(NavigationPanel).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.NavPanel, args);
         }
 
+        /// <summary>Picks an item of the grid's context menu, as its click handler gets it.</summary>
+        static void Menu(MainForm form, string item)
+        {
+            typeof(DGV).GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form.dgv, new object[] { new MenuItem(item), System.EventArgs.Empty });
+        }
+
         [Fact]
         public void DeletingAMarkAndSteppingByKeyKeepMarksGridAndCurrentMarkTogether()
         {
@@ -76,13 +83,11 @@ namespace MapGeoref.Tests
             Key(form, Keys.Back);
             Assert.Equal(2, form.CurrentMarkerNum);
             Assert.True(form.dgv.Rows[2].Selected);
-            typeof(DGV).GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form.dgv, new object[] { new MenuItem("Delete Control Point"), System.EventArgs.Empty });
+            Menu(form, "Delete Control Point");
             Assert.Equal(2, form.dgv.RowCount);
             Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(1, 1));
 
-            Assert.Contains("Remove both control points?", App.Dismissing(() => form.dgv.GetType().GetMethod("DGV_ContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form.dgv, new object[] { new MenuItem("Delete All Control Points"), System.EventArgs.Empty }), DialogResult.Yes));
+            Assert.Contains("Remove both control points?", App.Dismissing(() => Menu(form, "Delete All Control Points"), DialogResult.Yes));
             Assert.Empty(form.ControlMarks);
             Assert.Equal(0, form.dgv.RowCount);
             App.Dismissing(form.Close);

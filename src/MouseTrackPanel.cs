@@ -94,7 +94,8 @@ namespace ZalsaTec
         private void mouseEnter(object sender, EventArgs e)
         {
             // Focus is taken on entry because wheel events go only to the focused control.
-            Focus();
+            // On Mono, a grid edit that the first call ends hands the focus on inside the grid.
+            if (!Focus()) Focus();
         }
         private void mouseDown(object sender, MouseEventArgs e)
         {

@@ -58,7 +58,15 @@ namespace MapGeoref.Tests
         {
             MainForm form = App.FiveMarks(App.Scan("delete"));
             Control map = form.NavPanel.mouseTrackPanel;
-            map.Focus();
+            form.dgv.Focus();
+            form.dgv.CurrentCell = form.dgv.Rows[4].Cells["Longitude"];
+            Assert.True(form.dgv.IsCurrentCellInEditMode);
+            form.dgv.EditingControl.Text = "-119 30";
+            App.Raise(map, "OnMouseEnter", System.EventArgs.Empty);
+            Assert.True(map.Focused);
+            Assert.False(form.dgv.IsCurrentCellInEditMode);
+            Assert.Equal(DMSDD.ToDisplayString(-119.5, true), form.dgv.Rows[4].Cells["Longitude"].Value);
+            Assert.Equal(-119.5, form.ControlMarks[4].MarkLonLat.X);
             Key(form, Keys.Tab);
             Assert.Equal(0, form.CurrentMarkerNum);
             Key(form, Keys.Tab);

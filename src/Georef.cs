@@ -896,6 +896,11 @@ namespace ZalsaTec
             string Return2;
             Process p = new Process();
             p.StartInfo.FileName = BatchFile;
+            // Mono has no command interpreter for the batch: the gdal folder's stand-in runs it.
+            if (Type.GetType("Mono.Runtime") != null) {
+                p.StartInfo.FileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\gdal\\cmd.exe";
+                p.StartInfo.Arguments = BatchFile;
+            }
             p.StartInfo.RedirectStandardError = RedirectStandardError;
             p.StartInfo.RedirectStandardOutput = RedirectStandardOutput;
             if (RedirectStandardError | RedirectStandardOutput)

@@ -61,11 +61,14 @@ namespace OSGeo.GDAL
     {
         static Gdal() { Native.GDALAllRegister(); }
 
-        /// <summary>Opens a raster; throws with GDAL's message when it can't.</summary>
+        /// <summary>
+        /// Opens a raster, reading `\` as a path separator as GDAL does on Windows; throws with
+        /// GDAL's message when it can't.
+        /// </summary>
         public static Dataset Open(string fileName, Access access)
         {
             Native.CPLErrorReset();
-            IntPtr h = Native.GDALOpen(fileName, access);
+            IntPtr h = Native.GDALOpen(fileName.Replace('\\', '/'), access);
             if (h == IntPtr.Zero)
             {
                 string msg = Native.Text(Native.CPLGetLastErrorMsg());

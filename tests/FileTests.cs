@@ -53,13 +53,26 @@ namespace MapGeoref.Tests
             Georef georef = form.MakeGeoref();
             Assert.Equal(Path.GetDirectoryName(scan) + "\\", georef.outputFolder);
             Assert.Equal("Projected and rotated 0.00 degrees to match scan orientation", App.Find<CheckBox>(georef, "cb_Rotated").Text);
-            File.Delete(Path.GetTempPath() + "batch1.bat");
-            // The batch is written, then started: a Windows step that Mono cannot run.
-            try { typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(georef, null); }
-            catch (TargetInvocationException) { }
+            App.Find<CheckBox>(georef, "cb_Projected").Checked = App.Find<CheckBox>(georef, "cb_Rotated").Checked = true;
+            MethodInfo make = typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic);
+            object made = null;
+            App.Dismissing(() => made = make.Invoke(georef, null));
+            Assert.Equal(DialogResult.Yes, made);
             string batch = File.ReadAllText(Path.GetTempPath() + "batch1.bat");
             Assert.Equal(5, batch.Split(new[] { " -GCP " }, System.StringSplitOptions.None).Length - 1);
             Assert.Contains(" -GCP 300 300 -119.000 39.000", batch);
+            foreach (string output in new[] { "_GCP", "_Projected", "_Rotated" })
+            {
+                string tif = Path.ChangeExtension(scan, null) + output + ".tif";
+                Assert.True(File.Exists(tif), tif);
+                RasterInfo info = Georef.GetRasterInfo(tif);
+                Assert.NotEqual(0, info.gt[1]);
+                if (output != "_GCP") Assert.Contains("+proj=longlat", info.proj4);
+            }
+            // Made again, the outputs are named before they are replaced, and Cancel keeps them.
+            Assert.Contains("aux_Rotated.tif", App.Dismissing(() => made = make.Invoke(georef, null), DialogResult.Cancel));
+            Assert.Equal(DialogResult.Cancel, made);
+            Assert.True(File.Exists(Path.ChangeExtension(scan, null) + "_Rotated.tif"));
 
             ToolStripMenuItem grid = (ToolStripMenuItem)typeof(MainForm).GetField("DeformationGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
             grid.Checked = true;

@@ -59,6 +59,16 @@ namespace ZalsaTec {
         public override bool BeginEdit(bool selectAll) {
             return ContainsFocus && base.BeginEdit(selectAll);
         }
+
+        /// <summary>
+        /// Losing the focus leaves the current cell first, as .NET's grid does; Mono's only ends
+        /// the edit.
+        /// </summary>
+        protected override void OnLeave(EventArgs e) {
+            if (Type.GetType("Mono.Runtime") != null && CurrentCell != null)
+                OnCellLeave(new DataGridViewCellEventArgs(CurrentCell.ColumnIndex, CurrentCell.RowIndex));
+            base.OnLeave(e);
+        }
      
         /// <summary>
         /// A right click first makes the clicked row the current mark, so the context menu acts on

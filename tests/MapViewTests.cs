@@ -67,6 +67,7 @@ namespace MapGeoref.Tests
             Assert.False(form.dgv.IsCurrentCellInEditMode);
             Assert.Equal(DMSDD.ToDisplayString(-119.5, true), form.dgv.Rows[4].Cells["Longitude"].Value);
             Assert.Equal(-119.5, form.ControlMarks[4].MarkLonLat.X);
+            Assert.NotEqual(0.0, form.dgv.Rows[4].Cells["Error"].Value);
             Key(form, Keys.Tab);
             Assert.Equal(0, form.CurrentMarkerNum);
             Key(form, Keys.Tab);

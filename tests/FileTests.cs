@@ -42,7 +42,7 @@ namespace MapGeoref.Tests
         {
             string scan = App.Scan("aux");
             MainForm form = App.FiveMarks(scan);
-            ToolStripMenuItem saveAux = (ToolStripMenuItem)typeof(MainForm).GetField("SaveAuxXml", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            ToolStripMenuItem saveAux = Get<ToolStripMenuItem>(form, typeof(MainForm), "SaveAuxXml");
             App.Dismissing(saveAux.PerformClick);
             string aux = File.ReadAllText(scan + ".aux.xml");
             Assert.Contains("<PolynomialOrder>1</PolynomialOrder>", aux);
@@ -74,7 +74,7 @@ namespace MapGeoref.Tests
             Assert.Equal(DialogResult.Cancel, made);
             Assert.True(File.Exists(Path.ChangeExtension(scan, null) + "_Rotated.tif"));
 
-            ToolStripMenuItem grid = (ToolStripMenuItem)typeof(MainForm).GetField("DeformationGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            ToolStripMenuItem grid = Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid");
             grid.Checked = true;
             Assert.True(RedPixels(form) > 100);
             grid.Checked = false;
@@ -84,7 +84,7 @@ namespace MapGeoref.Tests
 
         static int RedPixels(MainForm form)
         {
-            PictureBox box = (PictureBox)typeof(NavigationPanel).GetField("scanPictureBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.NavPanel);
+            PictureBox box = Get<PictureBox>(form.NavPanel, typeof(NavigationPanel), "scanPictureBox");
             Bitmap b = (Bitmap)box.Image;
             int n = 0;
             for (int y = 0; y < b.Height; y += 2)

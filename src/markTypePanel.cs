@@ -183,9 +183,11 @@ namespace ZalsaTec
 
       ResumeLayout(false);
 
-      // Losing focus counts as cancelling. The palette disposes without notifying the parent, and
+      // Losing focus counts as cancelling (on Mono, being deactivated: a window manager moves the
+      // focus off the palette as it opens). The palette disposes without notifying the parent, and
       // the cell keeps its old marker.
-      this.LostFocus += new EventHandler(this_LostFocus);
+      if (Type.GetType("Mono.Runtime") != null) this.Deactivate += new EventHandler(this_LostFocus);
+      else this.LostFocus += new EventHandler(this_LostFocus);
     }
 
     /// <summary>

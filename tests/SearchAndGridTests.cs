@@ -96,7 +96,7 @@ namespace MapGeoref.Tests
 
             App.Raise(form.dgv, "OnCellClick", new DataGridViewCellEventArgs(cell.ColumnIndex, 2));
             palette = Application.OpenForms.OfType<Form>().Single(f => f.GetType().Name == "MarkTypePanel");
-            App.Raise(palette, "OnLostFocus", EventArgs.Empty);
+            App.Raise(palette, Type.GetType("Mono.Runtime") != null ? "OnDeactivate" : "OnLostFocus", EventArgs.Empty);
             Assert.True(palette.IsDisposed);
             Assert.Equal("TopTee", cell.Tag);
             App.Dismissing(form.Close);

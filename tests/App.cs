@@ -121,6 +121,12 @@ namespace MapGeoref.Tests
                 .Invoke(control, new object[] { e });
         }
 
+        /// <summary>Reads a private field that type declares.</summary>
+        public static T Get<T>(object o, Type type, string field)
+        {
+            return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
         public static T Find<T>(Control root, string name) where T : Control
         {
             return (T)root.Controls.Find(name, true)[0];

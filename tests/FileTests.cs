@@ -42,7 +42,7 @@ namespace MapGeoref.Tests
         {
             string scan = App.Scan("aux");
             MainForm form = App.FiveMarks(scan);
-            ToolStripMenuItem saveAux = Get<ToolStripMenuItem>(form, typeof(MainForm), "SaveAuxXml");
+            ToolStripMenuItem saveAux = App.Get<ToolStripMenuItem>(form, typeof(MainForm), "SaveAuxXml");
             App.Dismissing(saveAux.PerformClick);
             string aux = File.ReadAllText(scan + ".aux.xml");
             Assert.Contains("<PolynomialOrder>1</PolynomialOrder>", aux);
@@ -74,7 +74,7 @@ namespace MapGeoref.Tests
             Assert.Equal(DialogResult.Cancel, made);
             Assert.True(File.Exists(Path.ChangeExtension(scan, null) + "_Rotated.tif"));
 
-            ToolStripMenuItem grid = Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid");
+            ToolStripMenuItem grid = App.Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid");
             grid.Checked = true;
             Assert.True(RedPixels(form) > 100);
             grid.Checked = false;
@@ -84,7 +84,7 @@ namespace MapGeoref.Tests
 
         static int RedPixels(MainForm form)
         {
-            PictureBox box = Get<PictureBox>(form.NavPanel, typeof(NavigationPanel), "scanPictureBox");
+            PictureBox box = App.Get<PictureBox>(form.NavPanel, typeof(NavigationPanel), "scanPictureBox");
             Bitmap b = (Bitmap)box.Image;
             int n = 0;
             for (int y = 0; y < b.Height; y += 2)
@@ -140,8 +140,8 @@ namespace MapGeoref.Tests
                 FieldInfo owner = top == null ? null : top.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (owner != null && owner.GetValue(top) is FileDialog)
                 {
-                    Get<Control>(owner.GetValue(top), typeof(FileDialog), "fileNameComboBox").Text = scan;
-                    Get<Button>(owner.GetValue(top), typeof(FileDialog), "openSaveButton").PerformClick();
+                    App.Get<Control>(owner.GetValue(top), typeof(FileDialog), "fileNameComboBox").Text = scan;
+                    App.Get<Button>(owner.GetValue(top), typeof(FileDialog), "openSaveButton").PerformClick();
                 }
                 else if (top is NeedImageDPI)
                 {
@@ -160,7 +160,7 @@ namespace MapGeoref.Tests
                 else if (top != null) top.Close();
             };
             timer.Start();
-            try { Get<ToolStripMenuItem>(form, typeof(MainForm), "OpenScanImage").PerformClick(); }
+            try { App.Get<ToolStripMenuItem>(form, typeof(MainForm), "OpenScanImage").PerformClick(); }
             finally { timer.Stop(); }
 
             Assert.StartsWith(" 50% (2200 x 1650)", preselected);
@@ -171,11 +171,6 @@ namespace MapGeoref.Tests
             App.ClickMark(form, new Point(2000, 1500));
             Assert.Equal(new Point(2000, 1500), form.ControlMarks[0].MarkUV);
             App.Dismissing(form.Close);
-        }
-
-        static T Get<T>(object o, Type type, string field)
-        {
-            return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
     }
 }

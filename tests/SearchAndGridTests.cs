@@ -88,7 +88,7 @@ namespace MapGeoref.Tests
             App.Raise(form.dgv, "OnCellClick", new DataGridViewCellEventArgs(cell.ColumnIndex, 2));
             Form palette = Application.OpenForms.OfType<Form>().Single(f => f.GetType().Name == "MarkTypePanel");
             palette.GetType().GetMethod("button_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(palette, new[] { App.Get<PictureBox>(palette, palette.GetType(), "buttonTopTee"), EventArgs.Empty });
+                .Invoke(palette, new object[] { App.Get<PictureBox>(palette, palette.GetType(), "buttonTopTee"), EventArgs.Empty });
             Assert.True(palette.IsDisposed);
             Assert.Equal("TopTee", cell.Tag);
             Misc.UpdateMarksFromDataView();

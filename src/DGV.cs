@@ -41,12 +41,12 @@ namespace ZalsaTec {
         }
 
         /// <summary>
-        /// Escape leaves the grid and returns focus to the current mark; returning true stops the
-        /// grid from also handling the key.
+        /// Escape leaves the grid and returns focus to the current mark, if there is one; returning
+        /// true stops the grid from also handling the key.
         /// </summary>
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, System.Windows.Forms.Keys keyData) {
             if(keyData == Keys.Escape) {
-                mainForm.ControlMarks[mainForm.CurrentMarkerNum].Focus();
+                if (mainForm.CurrentMarkerNum >= 0) mainForm.ControlMarks[mainForm.CurrentMarkerNum].Focus();
                 return true;
             } else
                 return base.ProcessCmdKey(ref msg, keyData);

@@ -412,8 +412,10 @@ namespace ZalsaTec
         {
             try
             {
-                // A null encoding gives UTF-8. An existing file at this path is overwritten.
-                XmlTextWriter textWriter = new XmlTextWriter(preferencesXMLFile, null);
+                // A null encoding gives UTF-8. The document is built in memory, and an existing
+                // file at this path is overwritten only once it is complete.
+                MemoryStream buffer = new MemoryStream();
+                XmlTextWriter textWriter = new XmlTextWriter(buffer, null);
                 textWriter.Formatting = Formatting.Indented;
                 // Opens the document  
                 textWriter.WriteStartDocument();
@@ -495,6 +497,8 @@ namespace ZalsaTec
                 // Ends the document
                 // Close the XmlTextWriter
                 textWriter.WriteEndDocument();
+                textWriter.Flush();
+                File.WriteAllBytes(preferencesXMLFile, buffer.ToArray());
                 textWriter.Close();
                 // Shown on every successful write, including the default file written by
                 // ReadPreferences.
@@ -539,9 +543,10 @@ namespace ZalsaTec
                 //load in custom xml file, which needs to at least match format of preferences.xml
                 XmlDocument tempXMLDoc = new XmlDocument();
                 tempXMLDoc.XmlResolver = null;
-                tempXMLDoc.Load(openFileDialog1.FileName);
+                // A file that is not well-formed XML leaves the document empty.
+                try { tempXMLDoc.Load(openFileDialog1.FileName); } catch (XmlException) { }
                 // XmlNodeList's indexer returns null when no element matches, so this catches
-                // files without the root tag.
+                // files without the root tag, and empty documents.
                 if (tempXMLDoc.GetElementsByTagName("PreferencesList")[0] == null)
                 {
                     MessageBox.Show("Invalid preferences XML file.");
@@ -617,7 +622,7 @@ namespace ZalsaTec
                 msg += "\n    .1in";
                 msg += "\n   10mm";
                 MessageBox.Show(msg);
-                mapLength = temp;
+                mapLength.Text = temp.Text;
                 return false;
             }
             else

@@ -102,7 +102,8 @@ namespace ZalsaTec {
                             else if (File.Exists(Dir + "\\bin\\gdal_translate.exe")) GDAL_Translate = Dir + "\\bin\\gdal_translate.exe";
                             if (File.Exists(Dir + "\\gdalwarp.exe")) GDAL_Warp = Dir + "\\gdalwarp.exe";
                             else if (File.Exists(Dir + "\\bin\\gdalwarp.exe")) GDAL_Warp = Dir + "\\bin\\gdalwarp.exe";
-                            return true;
+                            // A folder that holds neither tool is passed over.
+                            if (GDAL_Translate != null || GDAL_Warp != null) return true;
                         }
                     }
                 }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Collections.Generic;
+using System.Globalization;
 
 using OSGeo.OSR;
 using OSGeo.GDAL;
@@ -237,10 +238,10 @@ namespace ZalsaTec
                     String piece = proj4Pieces[i];
                     if (piece.Contains("lon_0")) {
                         int indexOfEquals = piece.IndexOf("=");
-                        returnValues.lon0 = Convert.ToDouble(piece.Substring(indexOfEquals+1));
+                        returnValues.lon0 = Convert.ToDouble(piece.Substring(indexOfEquals+1), CultureInfo.InvariantCulture);
                     } else if (piece.Contains("lat_0")) {
                         int indexOfEquals = piece.IndexOf("=");
-                        returnValues.lat0 = Convert.ToDouble(piece.Substring(indexOfEquals+1));
+                        returnValues.lat0 = Convert.ToDouble(piece.Substring(indexOfEquals+1), CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -335,8 +336,8 @@ namespace ZalsaTec
                 // Make the GCPed file, if requested
 
                 String proj4;
-                // -a_srs accepts WKT or a PROJ.4 string. Quote doubles the inner quotes of WKT
-                // that contains PROJCS.
+                // -a_srs accepts WKT or a PROJ.4 string. Quote doubles the inner quotes of WKT,
+                // projected or geographic.
                 if(useWKT)
                     proj.SRS.ExportToWkt(out proj4);
                 else
@@ -357,7 +358,7 @@ namespace ZalsaTec
                 warpParams = "";
                 // Add the gcps parameters, transforming map uv values to the extracted subarea.
                 foreach (MarkBox box in marks) {
-                    warpParams += string.Format(" -GCP {0} {1} {2:f3} {3:f3}", box.MarkUV.X-newUmin, box.MarkUV.Y-newVmin, box.MarkXY.X, box.MarkXY.Y);
+                    warpParams += string.Format(CultureInfo.InvariantCulture, " -GCP {0} {1} {2:f3} {3:f3}", box.MarkUV.X-newUmin, box.MarkUV.Y-newVmin, box.MarkXY.X, box.MarkXY.Y);
                 }
                 outString += warpParams;
                 // Compression control is done here:
@@ -431,9 +432,9 @@ namespace ZalsaTec
                 ok = true;
 
             // The rotated output is made from Projectedfile, which is why the warp also runs when
-            // only Rotated is ticked.
+            // only Rotated is ticked; a warp that made no file fails it.
             if (cb_Rotated.Checked) {
-                ok1 = RotateAndExtract(Projectedfile,Rotatedfile);
+                ok1 = File.Exists(Projectedfile) && RotateAndExtract(Projectedfile,Rotatedfile);
             } else
                 ok1 = true;
 
@@ -622,13 +623,13 @@ namespace ZalsaTec
                     // centres. E.g. XDPI 300, u 1600, newUmin 100 gives (1500+0.5)/300 = 5.0017.
                     // DPI is floored at 1 so a zero DPI cannot divide by zero.
                     GCPx = (box.MarkUV.X-newUmin+0.5) / Math.Max(1,iFile.XDPI);
-                    GCPy = (newVmax-(box.MarkUV.Y-newVmin-0.5)) / Math.Max(1,iFile.YDPI);
-                    b1.WriteLine(string.Format("          <Double>{0}</Double> <Double>{1}</Double> ",GCPx,GCPy));
+                    GCPy = (newVmax-(box.MarkUV.Y-newVmin+0.5)) / Math.Max(1,iFile.YDPI);
+                    b1.WriteLine(string.Format(CultureInfo.InvariantCulture, "          <Double>{0}</Double> <Double>{1}</Double> ",GCPx,GCPy));
                 }
                 b1.WriteLine("      </SourceGCPs>");
                 b1.WriteLine("      <TargetGCPs xsi:type=\"typens:ArrayOfDouble\">");
                 foreach (MarkBox box in marks) {
-                    b1.WriteLine(string.Format("          <Double>{0}</Double> <Double>{1}</Double>", box.MarkXY.X, box.MarkXY.Y));
+                    b1.WriteLine(string.Format(CultureInfo.InvariantCulture, "          <Double>{0}</Double> <Double>{1}</Double>", box.MarkXY.X, box.MarkXY.Y));
                 }
                 b1.WriteLine("      </TargetGCPs>");
                 b1.WriteLine("    </GeodataXform>");
@@ -762,12 +763,12 @@ namespace ZalsaTec
             // World-file order is gt1, gt4, gt2, gt5, gt0, gt3. Writing gt2 before gt4 gives the
             // same file only because both hold sin(ScanAngle).
             using (StreamWriter wld_out = new StreamWriter(tempNoGeotiffTFW)) {
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[1]));
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[2]));
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[4]));
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[5]));
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[0]));
-	            wld_out.WriteLine(string.Format("{0,30:f16}", projGT[3]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[1]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[2]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[4]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[5]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[0]));
+	            wld_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,30:f16}", projGT[3]));
             }
 
             using (StreamWriter b1 = new StreamWriter(BatchFileName)) {
@@ -865,13 +866,13 @@ namespace ZalsaTec
             btn_changeOutputFolder.Left = lbl_OutputFolder.Right + 25;
         }
         /// <summary>
-        /// Wraps text in quotes with a space on each side so pieces can be joined with +. Text with
-        /// PROJCS gets its quotes doubled for cmd and doubled backslashes collapsed, e.g.
-        /// PROJCS["x"] becomes "PROJCS[""x""]".
+        /// Wraps text in quotes with a space on each side so pieces can be joined with +. WKT text
+        /// (GEOGCS, which PROJCS also holds) gets its quotes doubled for cmd and doubled
+        /// backslashes collapsed, e.g. GEOGCS["x"] becomes "GEOGCS[""x""]".
         /// </summary>
         private string Quote(string InString) {
             string OutString;
-            if(!InString.ToUpper().Contains("PROJCS")) {
+            if(!InString.ToUpper().Contains("GEOGCS")) {
                 return ( " \"" + InString.Trim() + "\" " );
             } else {
                 // "PROJ=\"LOCAL_CS\"[\"NAD83(HARN) UTM zone 11N\""
@@ -923,6 +924,7 @@ namespace ZalsaTec
                     Return2 = Return2 + "GDAL Error(s):\n" + s + "\n";
                 }
             }
+            p.Dispose();
             return Return2;
         }
         private void btn_cancel_Click(object sender, EventArgs e) {

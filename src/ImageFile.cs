@@ -170,14 +170,14 @@ namespace ZalsaTec
                         yres = Convert.ToInt32(C[1]);
                     }
                 }
-                // A resolution given per centimetre is divided by 2.54, so 118 per cm becomes
-                // about 46.5 dpi; any unit that is neither inch nor centimetre leaves the axis at
+                // A resolution given per centimetre is multiplied by 2.54, so 118 per cm becomes
+                // about 300 dpi; any unit that is neither inch nor centimetre leaves the axis at
                 // 0.
                 if ((xres > 0) && (units.Contains("INCH"))) xdpi = xres;
-                else if ((xres > 0) && ((units.Contains("CM")) || (units.Contains("CENTI")))) xdpi = Convert.ToDouble(xres) / 2.54;
+                else if ((xres > 0) && ((units.Contains("CM")) || (units.Contains("CENTI")))) xdpi = Convert.ToDouble(xres) * 2.54;
                 else xdpi = 0.0;
                 if ((yres > 0) && (units.Contains("INCH"))) ydpi = yres;
-                else if ((yres > 0) && ((units.Contains("CM")) || (units.Contains("CENTI")))) ydpi = Convert.ToDouble(yres) / 2.54;
+                else if ((yres > 0) && ((units.Contains("CM")) || (units.Contains("CENTI")))) ydpi = Convert.ToDouble(yres) * 2.54;
                 else ydpi = 0.0;
                 // When only one axis reports a resolution, the other copies it, so a file with
                 // just XResolution=300 per inch ends with xdpi = ydpi = dpi = 300.
@@ -336,11 +336,12 @@ namespace ZalsaTec
         public bool LL2UV(Double Lon, Double Lat, out Int32 U, out Int32 V) // LonLat to pixel location
         {
             U = V = 0;
-            // A zero pixel size would make the division below meaningless, so the conversion is
-            // refused and U and V stay 0.
+            // A zero pixel size would make the division below meaningless, and an image with no
+            // projected reference system has no X and Y, so the conversion is refused and U and V
+            // stay 0.
             if ((geoT[1] == 0) || (geoT[5] == 0)) return false;
             Double X, Y;
-            LL2XY(Lon, Lat, out X, out Y);
+            if (!LL2XY(Lon, Lat, out X, out Y)) return false;
             // This inverts UV2XY and rounds to the nearest pixel. With the same geoT, X = 500021
             // gives U = round(10.5) = 10, because Math.Round rounds halves to even.
             U = (int)Math.Round( (X - geoT[0]) / geoT[1]);
@@ -484,7 +485,7 @@ namespace ZalsaTec
             {
                 MessageBox.Show("Error extracting swath. SwathTop, SwathHeight are: " +
                                 string.Format("{0:d5} {1:d5}", SwathTop, SwathHeight));
-                return new BmpPixel[SwathHeight, scanWidth];
+                return new BmpPixel[scanWidth, SwathHeight];
             }
 		}
         public Bitmap MakeBitmap(Int32 X0, Int32 Y0, Int32 InCols, Int32 InRows, Int32 OutCols, Int32 OutRows) 
@@ -560,9 +561,10 @@ namespace ZalsaTec
                 MessageBox.Show("LoadPixels probem: window extent out of bounds");
                 return false;
             }
-            // A dataset with three bands is read as separate R, G and B planes. Any band count
-            // other than 1 or 3 falls through and returns true with all-black arrays.
-            if (DS.RasterCount == 3) // rarely used
+            // A dataset with three or more bands is read as separate R, G and B planes from its
+            // first three bands (an alpha band is left out). Two bands fall through and return
+            // true with all-black arrays.
+            if (DS.RasterCount >= 3) // rarely used
             {
                 // Each band fills a row-major array of Cols*Rows values, starting with the
                 // upper-left pixel of the window. Pixel and line spacing of 0 lets GDAL use the
@@ -637,6 +639,7 @@ namespace ZalsaTec
 
             newBitmap.UnlockBits(targetData);
             ThumbImage.UnlockBits(sourceData);
+            oldBitmap.Dispose();
            
             return newBitmap;
         }

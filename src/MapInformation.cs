@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using OSGeo.OSR;
 
@@ -1164,15 +1165,15 @@ namespace ZalsaTec
                 // Each token is taken by the first pattern it contains, so the order of tests
                 // matters. lat_ts also fills lat0, so whichever of lat_0 and lat_ts comes later in
                 // the string wins. +south only negates a zone already read from an earlier token.
-                if (ss.Contains("lat_0")) lat0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_ts")) lat0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_1")) lat1 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_2")) lat2 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lon_0")) lon0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
+                if (ss.Contains("lat_0")) lat0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_ts")) lat0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_1")) lat1 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_2")) lat2 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lon_0")) lon0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
                 else if (ss.Contains("zone")) utmzone = Convert.ToInt32(ss.Substring(ss.IndexOf('=') + 1));
                 else if (ss.Contains("south") && (utmzone > 0)) utmzone *= -1;
-                else if (ss.Contains("+x_0=")) fe = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("+y_0=")) fn = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
+                else if (ss.Contains("+x_0=")) fe = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("+y_0=")) fn = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
             }
             // Also overwrites the Proj4String field as a side effect.
             Proj4String = s;
@@ -1187,17 +1188,18 @@ namespace ZalsaTec
             Lon_0 = Lat_0 = Lat_1 = Lat_2 = UTMzone = eValue;
             foreach (string ss in Aproj)
             {
-                // Same parsing as ReadMapvalsFromProj4, but the results go to the fields. Fe and
-                // Fn are not reset, so they keep earlier values when their tokens are absent.
-                if (ss.Contains("lat_0")) Lat_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_ts")) Lat_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_1")) Lat_1 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lat_2")) Lat_2 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("lon_0")) Lon_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
+                // Same parsing as ReadMapvalsFromProj4 (Proj4 numbers have a dot whatever the
+                // culture), but the results go to the fields. Fe and Fn are not reset, so they keep
+                // earlier values when their tokens are absent.
+                if (ss.Contains("lat_0")) Lat_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_ts")) Lat_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_1")) Lat_1 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lat_2")) Lat_2 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("lon_0")) Lon_0 = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
                 else if (ss.Contains("zone")) UTMzone = Convert.ToInt32(ss.Substring(ss.IndexOf('=') + 1));
                 else if (ss.Contains("south") && (UTMzone > 0)) UTMzone *= -1;
-                else if (ss.Contains("+x_0=")) Fe = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
-                else if (ss.Contains("+y_0=")) Fn = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1));
+                else if (ss.Contains("+x_0=")) Fe = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+                else if (ss.Contains("+y_0=")) Fn = Convert.ToDouble(ss.Substring(ss.IndexOf('=') + 1), CultureInfo.InvariantCulture);
             }
             Proj4String = s;
         }// end LoadMapvalsFromProj4()
@@ -1380,14 +1382,15 @@ namespace ZalsaTec
             MapProjection Test = new MapProjection();
             if (!Test.SetLLandXY(P4))
             {
-                // The fallback string is the one exported from the constructor's default
-                // projection.
+                // The fallback string is the last one applied, or else the one exported from the
+                // constructor's default projection.
                 MessageBox.Show("Sorry, can't interpret input as Proj4 definition. Using last valid PROJ4 string.");
                 TB_Proj4.Text = LastValidProj4String;
                 Test.SetLLandXY(LastValidProj4String);
             }
 
             projList.Add(Test);
+            Misc.ExportToProj4(Test.SRS, out LastValidProj4String);
             Fill_WKT_Box(Test.SRS);
             SetLastValidMapParameters(Test);
 

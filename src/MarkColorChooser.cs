@@ -73,6 +73,7 @@ namespace ZalsaTec
 
 
             Rectangle dRect = new Rectangle(0, 0, W, H);
+            if (ZoomedBmp != null) ZoomedBmp.Dispose();
             ZoomedBmp = new Bitmap(W, H);
 
             int Cols = OrigBmp.Width / 2;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -40,6 +41,16 @@ namespace ZalsaTec
 		public static System.IO.Stream streamBotRightCornLit = thisExe.GetManifestResourceStream("NotAquad.Graphics.BotRightCornLit.gif");
 		public static System.IO.Stream streamNone = thisExe.GetManifestResourceStream("NotAquad.Graphics.None.gif");
 		public static System.IO.Stream streamNoneLit = thisExe.GetManifestResourceStream("NotAquad.Graphics.NoneLit.gif");
+
+		/// <summary>
+		/// Decodes an image from the start of one of the shared image streams, which an earlier
+		/// decode has read to its end.
+		/// </summary>
+		public static Image ImageFromStart(Stream stream)
+		{
+			stream.Position = 0;
+			return Image.FromStream(stream);
+		}
 
 		public static System.Drawing.Rectangle	activeRegion;
 		public static System.Drawing.Size origNavPanelSize;
@@ -85,11 +96,11 @@ namespace ZalsaTec
 					// The text after "+lon_0=" (7 characters) up to the space is parsed as the
 					// current longitude; it is only rewritten when it differs from the projection
 					// parameter.
-					lon = Convert.ToDouble(Proj4Text.Substring(i+7, j - i -7));
+					lon = Convert.ToDouble(Proj4Text.Substring(i+7, j - i -7), CultureInfo.InvariantCulture);
 					
 					if (lon != centralMeridian)
 						{
-						Proj4Text = Proj4Text.Replace(cs, "+lon_0=" + centralMeridian.ToString());
+						Proj4Text = Proj4Text.Replace(cs, "+lon_0=" + centralMeridian.ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				// Same rewrite for +lat_0, using latitude_of_origin or, failing that,
@@ -98,11 +109,11 @@ namespace ZalsaTec
 					{
 					j = Proj4Text.IndexOf(" ", i);
 					cs = Proj4Text.Substring(i, j - i);
-					lat = Convert.ToDouble(Proj4Text.Substring(i+7, j - i -7));
+					lat = Convert.ToDouble(Proj4Text.Substring(i+7, j - i -7), CultureInfo.InvariantCulture);
 					
 					if (lat != latOfOrigin)
 						{
-						Proj4Text = Proj4Text.Replace(cs, "+lat_0=" + latOfOrigin.ToString());
+						Proj4Text = Proj4Text.Replace(cs, "+lat_0=" + latOfOrigin.ToString(CultureInfo.InvariantCulture));
 						}
 					}
 
@@ -167,11 +178,11 @@ namespace ZalsaTec
 							double difference = underOverAngle - fourtiethNAngle;
 							
 							// Wraps the difference into about ±π. For example, 3.0 - (-3.0) = 6.0
-							// becomes -(2π - 6.0) ≈ -0.283, so pairs near ±180° don't skew the
-							// mean.
+							// becomes 6.0 - 2π ≈ -0.283, and -6.0 becomes 0.283, so pairs near
+							// ±180° don't skew the mean.
 							if (Math.Abs(difference) > Math.PI)
 							{
-								difference = - ((2 * Math.PI) - Math.Abs(difference));
+								difference -= Math.Sign(difference) * 2 * Math.PI;
 							}
 							
 							sum += difference;
@@ -306,25 +317,25 @@ namespace ZalsaTec
 					DataGridViewImageCell z = ((DataGridViewImageCell)mainForm.dgv.Rows[j].Cells["Mark Type"]);
 
 					if (mainForm.ControlMarks[i].Type == MarkType.Plus)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamPlusLit), "Plus");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamPlusLit), "Plus");
 					else if (mainForm.ControlMarks[i].Type == MarkType.BotLeftCorn)	
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamBotLeftCornLit), "BotLeftCorn");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamBotLeftCornLit), "BotLeftCorn");
 					else if (mainForm.ControlMarks[i].Type == MarkType.TopLeftCorn)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamTopLeftCornLit), "TopLeftCorn");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamTopLeftCornLit), "TopLeftCorn");
 					else if (mainForm.ControlMarks[i].Type == MarkType.BotRightCorn)	
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamBotRightCornLit), "BotRightCorn");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamBotRightCornLit), "BotRightCorn");
 					else if (mainForm.ControlMarks[i].Type == MarkType.TopRightCorn)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamTopRightCornLit), "TopRightCornn");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamTopRightCornLit), "TopRightCornn");
 					else if (mainForm.ControlMarks[i].Type == MarkType.LeftTee)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamLeftTeeLit), "LeftTee");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamLeftTeeLit), "LeftTee");
 					else if (mainForm.ControlMarks[i].Type == MarkType.RightTee)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamRightTeeLit), "RightTee");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamRightTeeLit), "RightTee");
 					else if (mainForm.ControlMarks[i].Type == MarkType.BotTee)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamBotTeeLit), "BotTee");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamBotTeeLit), "BotTee");
 					else if (mainForm.ControlMarks[i].Type == MarkType.TopTee)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamTopTeeLit), "TopTee");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamTopTeeLit), "TopTee");
 					else if (mainForm.ControlMarks[i].Type == MarkType.None)
-						mainForm.updateMarkerTypeCell(z, Image.FromStream(streamNoneLit), "None");
+						mainForm.updateMarkerTypeCell(z, ImageFromStart(streamNoneLit), "None");
 					
 					MarkBox mb = mainForm.ControlMarks[j];
 					// A cross-validated error is shown only when that preference is on and a CV
@@ -558,7 +569,7 @@ namespace ZalsaTec
 				int l = mainForm.dgv.Left;
 				int r = mainForm.dgv.Right;
 
-				string s = string.Format("grid top,left,right,bottom, width, height: {0} {1} {2} {3}\n" , t,l,r,b,w,h);
+				string s = string.Format("grid top,left,right,bottom, width, height: {0} {1} {2} {3} {4} {5}\n" , t,l,r,b,w,h);
 
 				h = mainForm.BtnMakeGrid.Height;
 				w = mainForm.BtnMakeGrid.Width;
@@ -566,7 +577,7 @@ namespace ZalsaTec
 				b = mainForm.BtnMakeGrid.Bottom;
 				l = mainForm.BtnMakeGrid.Left;
 				r = mainForm.BtnMakeGrid.Right;
-				s += string.Format("button top,left,right,bottom, width, height: {0} {1} {2} {3}\n" , t,l,r,b,w,h);
+				s += string.Format("button top,left,right,bottom, width, height: {0} {1} {2} {3} {4} {5}\n" , t,l,r,b,w,h);
 				MessageBox.Show(s);
 			}
 		}
@@ -636,7 +647,7 @@ namespace ZalsaTec
 				if (mainForm.ControlMarks.Count < 3) mainForm.BtnFit.Enabled = false; else mainForm.BtnFit.Enabled = true;
 				if (mainForm.ControlMarks.Count < 1) mainForm.SaveControlPoints.Enabled = false; 
 
-				if (mainForm.CurrentMarkerNum == 0) clearWorkingBoxPanel();
+				clearWorkingBoxPanel();
 				// Selection moves to the previous mark, or stays at 0 if marks remain. When the
 				// list is empty, CurrentMarkerNum ends at -1 (no selection).
 				if (mainForm.CurrentMarkerNum > 0)

@@ -60,6 +60,7 @@ namespace ZalsaTec
             {
                 mainForm.NavPanelHolder.Text = "Map View";
                 thisParent.wantHighlight = false;
+                thisParent.drawComponents(false);
             }
         }
         public void addHighlight()
@@ -67,7 +68,7 @@ namespace ZalsaTec
             Graphics g = CreateGraphics();
             Rectangle rect = new Rectangle(0, 0, this.Width, this.Height);
             // The 10-pixel pen is centred on the edge, so about half of it falls inside the panel.
-            g.DrawRectangle(new Pen(mainForm.HighlightColor, 10), rect);
+            using (Pen pen = new Pen(mainForm.HighlightColor, 10)) g.DrawRectangle(pen, rect);
             g.Dispose();
         }
         //------------------------------
@@ -168,10 +169,11 @@ namespace ZalsaTec
 
                 if (thisParent.regionDefining)
                 {
-                    // Each axis moves only the corner on the cursor's side of the press point.
-                    // Pressing at (50,50) and moving to (30,70) gives NW (30,50) and SE (51,70).
-                    if (e.Location.X < mouseDownPos.X) mouseNWPos.X = e.Location.X; else mouseSEPos.X = e.Location.X;
-                    if (e.Location.Y < mouseDownPos.Y) mouseNWPos.Y = e.Location.Y; else mouseSEPos.Y = e.Location.Y;
+                    // On each axis the corner on the cursor's side follows it and the other goes back
+                    // to the press point. Pressing at (50,50) and moving to (30,70) gives NW (30,50)
+                    // and SE (51,70).
+                    if (e.Location.X < mouseDownPos.X) { mouseNWPos.X = e.Location.X; mouseSEPos.X = mouseDownPos.X + 1; } else { mouseNWPos.X = mouseDownPos.X; mouseSEPos.X = e.Location.X; }
+                    if (e.Location.Y < mouseDownPos.Y) { mouseNWPos.Y = e.Location.Y; mouseSEPos.Y = mouseDownPos.Y + 1; } else { mouseNWPos.Y = mouseDownPos.Y; mouseSEPos.Y = e.Location.Y; }
                     this.Refresh();
                 }
                 else
@@ -236,6 +238,7 @@ namespace ZalsaTec
                 // imagery.
                 g.DrawRectangle(p2, new Rectangle(mouseNWPos.X + 1, mouseNWPos.Y + 1, boxSize.Width, boxSize.Height));
                 g.DrawRectangle(p1, new Rectangle(mouseNWPos.X, mouseNWPos.Y, boxSize.Width, boxSize.Height));
+                p1.Dispose(); p2.Dispose();
             }
         }
         /// <summary>

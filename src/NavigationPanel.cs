@@ -271,6 +271,7 @@ namespace ZalsaTec
             // The grid is drawn only with a valid fit. Otherwise the undeformed image is restored.
             if (mainForm.LSfit.IsValid)
             {
+                if (mapImage != mapImageNoDeformation) mapImage.Dispose();
                 mapImage = (Bitmap)mapImageNoDeformation.Clone();
 
             Graphics graph = Graphics.FromImage((Bitmap)mapImage);
@@ -322,7 +323,7 @@ namespace ZalsaTec
                     nextGridU = (int)Math.Round(unext * ((double)mapImage.Width / (double)Misc.imageFile.ScanWidth));
                     gridV = (int)Math.Round(v * ((double)mapImage.Height / (double)Misc.imageFile.ScanHeight));
                     nextGridV = (int)Math.Round(vnext * ((double)mapImage.Height / (double)Misc.imageFile.ScanHeight));
-                    graph.DrawLine(new Pen(Color.Red, gridLineWidth), gridU, gridV,
+                    using (Pen pen = new Pen(Color.Red, gridLineWidth)) graph.DrawLine(pen, gridU, gridV,
                         nextGridU, nextGridV);
                 }
 
@@ -346,7 +347,7 @@ namespace ZalsaTec
                     nextGridU = (int)Math.Round(unext * ((double)mapImage.Width / (double)Misc.imageFile.ScanWidth));
                     gridV = (int)Math.Round(v * ((double)mapImage.Height / (double)Misc.imageFile.ScanHeight));
                     nextGridV = (int)Math.Round(vnext * ((double)mapImage.Height / (double)Misc.imageFile.ScanHeight));
-                    graph.DrawLine(new Pen(Color.Magenta, gridLineWidth), gridU, gridV,
+                    using (Pen pen = new Pen(Color.Magenta, gridLineWidth)) graph.DrawLine(pen, gridU, gridV,
                         nextGridU, nextGridV);
                 }
 
@@ -771,8 +772,10 @@ namespace ZalsaTec
         {
             if (!isUpdatingView)
             {
+                // screenToMap gives scan pixels; the centre is kept in thumbnail pixels.
                 Point newCenter = screenToMap(assignPoint);
-                scanCenterPoint = newCenter;
+                scanCenterPoint = new Point((int)(newCenter.X * ((double)mapImage.Width / (double)Misc.imageFile.ScanWidth)),
+                    (int)(newCenter.Y * ((double)mapImage.Height / (double)Misc.imageFile.ScanHeight)));
                 perPixelZoom -= 2;
                 scanPictureBox.Image = redrawImage();
             }
@@ -812,6 +815,7 @@ namespace ZalsaTec
         /// </summary>
         private void createNavImage()
         {
+            if (navImage != null) navImage.Dispose();
             navImage = new Bitmap(canvasSize.Width, canvasSize.Height);
         }
 
@@ -967,6 +971,7 @@ namespace ZalsaTec
                     new Rectangle(regionLocation,
                     new Size(regionLocation2.X - regionLocation.X,
                     regionLocation2.Y - regionLocation.Y)));                
+                regionGraphics.Dispose(); regionBoxPen1.Dispose(); regionBoxPen2.Dispose();
             }
 
             return regionImage;
@@ -997,6 +1002,7 @@ namespace ZalsaTec
                 {
                     if (mainForm.CurrentMarkerNum != -1)
                     {
+                        markBoxPen.Dispose();
                         markBoxPen = new Pen(mainForm.MarkBoxColor, mainForm.MarkBoxBorderWidth);
                     }
 
@@ -1047,6 +1053,7 @@ namespace ZalsaTec
 
                 markerIndex++;
             }
+            markerGraphics.Dispose(); markBoxPen.Dispose(); myWhitePen.Dispose(); myBlackPen.Dispose();
             return navImage;
         }
 

@@ -44,14 +44,15 @@ namespace ZalsaTec
 
         private void BTN_OK_Click(object sender, EventArgs e)
         {
-            dpi = Convert.ToInt32(TBX_dpi.Text);
-            // Answering No keeps the dialog open, but dpi already holds the typed value.
-            if (dpi < 100)
+            int typed = Convert.ToInt32(TBX_dpi.Text);
+            // Answering No keeps the dialog open, and dpi keeps its value until a value is taken.
+            if (typed < 100)
             {
                 if (MessageBox.Show("This would be a very low resolution scan. Are you sure?", "",
                                     MessageBoxButtons.YesNo) == DialogResult.No)
                     return;
             }
+            dpi = typed;
             DialogResult = DialogResult.OK;
         }
     }

@@ -39,7 +39,7 @@ namespace ZalsaTec
             var ib = new Bitmap(iconSize+(2*penWidth), iconSize+(2*penWidth));
             using (var graphics = Graphics.FromImage(ib))
             {
-                graphics.DrawEllipse(new Pen(Color.DodgerBlue,2),penWidth,penWidth, iconSize, iconSize);
+                using (Pen pen = new Pen(Color.DodgerBlue,2)) graphics.DrawEllipse(pen,penWidth,penWidth, iconSize, iconSize);
             }
             PB_HelpIcon.Image = ib;
 

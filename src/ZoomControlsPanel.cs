@@ -62,7 +62,7 @@ namespace ZalsaTec
             buttonZoomIn.Cursor = Cursors.Hand;
             buttonZoomIn.Location = new System.Drawing.Point(1, 1);
             buttonZoomIn.Name = "buttonZoomIn";
-            buttonZoomIn.Image = Image.FromStream(zoomInStream);
+            buttonZoomIn.Image = Misc.ImageFromStart(zoomInStream);
             buttonZoomIn.Size = new System.Drawing.Size(22, 22);
             buttonZoomIn.TabIndex = 1;
             buttonZoomIn.TabStop = false;
@@ -75,7 +75,7 @@ namespace ZalsaTec
             // Buttons are placed 21 pixels apart, so each one overlaps the previous by one pixel.
             buttonZoomOut.Location = new System.Drawing.Point(1, 22);
             buttonZoomOut.Name = "buttonZoomOut";
-            buttonZoomOut.Image = Image.FromStream(zoomOutStream);
+            buttonZoomOut.Image = Misc.ImageFromStart(zoomOutStream);
             buttonZoomOut.Size = new System.Drawing.Size(22, 22);
             buttonZoomOut.TabIndex = 2;
             buttonZoomOut.TabStop = false;
@@ -87,7 +87,7 @@ namespace ZalsaTec
             buttonControlAdd.Cursor = Cursors.Hand;
             buttonControlAdd.Location = new System.Drawing.Point(1, 43);
             buttonControlAdd.Name = "buttonControlAdd";
-            buttonControlAdd.Image = Image.FromStream(controlAddStream);
+            buttonControlAdd.Image = Misc.ImageFromStart(controlAddStream);
             buttonControlAdd.Size = new System.Drawing.Size(22, 22);
             buttonControlAdd.TabIndex = 2;
             buttonControlAdd.TabStop = false;
@@ -99,7 +99,7 @@ namespace ZalsaTec
             buttonRegionDefine.Cursor = Cursors.Hand;
             buttonRegionDefine.Location = new System.Drawing.Point(1, 64);
             buttonRegionDefine.Name = "regionDefine";
-            buttonRegionDefine.Image = Image.FromStream(regionDefineStream);
+            buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineStream);
             buttonRegionDefine.Size = new System.Drawing.Size(22, 22);
             buttonRegionDefine.TabIndex = 3;
             buttonRegionDefine.TabStop = false;
@@ -129,17 +129,17 @@ namespace ZalsaTec
         public void selectControlAdd(bool state)
         { 
             if(state)
-                buttonControlAdd.Image = Image.FromStream(controlAddLitStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddLitStream);
             else
-                buttonControlAdd.Image = Image.FromStream(controlAddStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddStream);
         }
         public void selectRegionDefine(bool state)
         { 
             if (state)
-                buttonRegionDefine.Image = Image.FromStream(regionDefineLitStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineLitStream);
             else
             {
-                buttonRegionDefine.Image = Image.FromStream(regionDefineStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineStream);
                 // Leaving region mode also restores the parent's cursor, so callers turning it off
                 // need not reset the cursor themselves.
                 thisParent.Cursor = Cursors.Default;
@@ -147,11 +147,11 @@ namespace ZalsaTec
         }
         void buttonZoomIn_MouseEnter(object sender, EventArgs e)
         {
-            buttonZoomIn.Image = Image.FromStream(zoomInLitStream);
+            buttonZoomIn.Image = Misc.ImageFromStart(zoomInLitStream);
         }
         void buttonZoomIn_MouseLeave(object sender, EventArgs e)
         {
-            buttonZoomIn.Image = Image.FromStream(zoomInStream);
+            buttonZoomIn.Image = Misc.ImageFromStart(zoomInStream);
         }
         void buttonZoomIn_Click(object sender, EventArgs e)
         {
@@ -159,11 +159,11 @@ namespace ZalsaTec
         }
         void buttonZoomOut_MouseEnter(object sender, EventArgs e)
         {
-            buttonZoomOut.Image = Image.FromStream(zoomOutLitStream);
+            buttonZoomOut.Image = Misc.ImageFromStart(zoomOutLitStream);
         }
         void buttonZoomOut_MouseLeave(object sender, EventArgs e)
         {
-            buttonZoomOut.Image = Image.FromStream(zoomOutStream);
+            buttonZoomOut.Image = Misc.ImageFromStart(zoomOutStream);
         }
         void buttonZoomOut_Click(object sender, EventArgs e)
         {
@@ -171,7 +171,7 @@ namespace ZalsaTec
         }
         void buttonControlAdd_MouseEnter(object sender, EventArgs e)
         {
-            buttonControlAdd.Image = Image.FromStream(controlAddLitStream);
+            buttonControlAdd.Image = Misc.ImageFromStart(controlAddLitStream);
         }
         /// <summary>
         /// While mark adding is active the button stays lit after the pointer leaves.
@@ -179,9 +179,9 @@ namespace ZalsaTec
         void buttonControlAdd_MouseLeave(object sender, EventArgs e)
         {
             if (!thisParent.addingControlPoint)
-                buttonControlAdd.Image = Image.FromStream(controlAddStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddStream);
             else
-                buttonControlAdd.Image = Image.FromStream(controlAddLitStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddLitStream);
         }
         /// <summary>
         /// Turning mark adding on switches region defining off first, so only one of the two modes
@@ -192,7 +192,7 @@ namespace ZalsaTec
             if (!thisParent.addingControlPoint)
             {
                 thisParent.regionDefining = false;
-                buttonControlAdd.Image = Image.FromStream(controlAddLitStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddLitStream);
                 selectRegionDefine(false);
                 thisParent.addControlPointButtonPressed();
             }
@@ -201,12 +201,12 @@ namespace ZalsaTec
                 // Turning it off only clears the flag and the image; the parent's cursor is left
                 // as it is.
                 thisParent.addingControlPoint = false;
-                buttonControlAdd.Image = Image.FromStream(controlAddStream);
+                buttonControlAdd.Image = Misc.ImageFromStart(controlAddStream);
             }
         }
         void buttonRegionDefine_MouseEnter(object sender, EventArgs e)
         {
-            buttonRegionDefine.Image = Image.FromStream(regionDefineLitStream);
+            buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineLitStream);
         }
         /// <summary>
         /// While region defining is active the button stays lit after the pointer leaves.
@@ -214,9 +214,9 @@ namespace ZalsaTec
         void buttonRegionDefine_MouseLeave(object sender, EventArgs e)
         {
             if (!thisParent.regionDefining)
-                buttonRegionDefine.Image = Image.FromStream(regionDefineStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineStream);
             else
-                buttonRegionDefine.Image = Image.FromStream(regionDefineLitStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineLitStream);
         }
         /// <summary>
         /// Any existing subarea with positive width and height is cleared and redrawn before the
@@ -235,14 +235,14 @@ namespace ZalsaTec
                 // Entering region mode cancels mark adding and unlights its button, keeping the
                 // two modes exclusive.
                 thisParent.addingControlPoint = false;
-                buttonRegionDefine.Image = Image.FromStream(regionDefineLitStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineLitStream);
                 selectControlAdd(false);
                 thisParent.Cursor = Cursors.Cross;
             }
             else
             {
                 thisParent.regionDefining = false;
-                buttonRegionDefine.Image = Image.FromStream(regionDefineStream);
+                buttonRegionDefine.Image = Misc.ImageFromStart(regionDefineStream);
                 thisParent.Cursor = Cursors.Default;
             }
         }

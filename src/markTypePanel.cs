@@ -67,7 +67,7 @@ namespace ZalsaTec
       // tile's place in the grid mirrors the shape it shows.
       buttonPlus.Location = new Point(21, 21);
       buttonPlus.Name = "buttonPlus";
-      buttonPlus.Image = Image.FromStream(Misc.streamPlus);
+      buttonPlus.Image = Misc.ImageFromStart(Misc.streamPlus);
       buttonPlus.Size = new Size(22, 22);
 
       buttonPlus.Click += new EventHandler(button_Click);
@@ -77,7 +77,7 @@ namespace ZalsaTec
       buttonTopTee.Cursor = Cursors.Hand;
       buttonTopTee.Location = new Point(21, 0);
       buttonTopTee.Name = "buttonTopTee";
-      buttonTopTee.Image = Image.FromStream(Misc.streamTopTee);
+      buttonTopTee.Image = Misc.ImageFromStart(Misc.streamTopTee);
       buttonTopTee.Size = new Size(22, 22);
 
       buttonTopTee.Click += new EventHandler(button_Click);
@@ -87,7 +87,7 @@ namespace ZalsaTec
       buttonBotTee.Cursor = Cursors.Hand;
       buttonBotTee.Location = new Point(21, 42);
       buttonBotTee.Name = "buttonBotTee";
-      buttonBotTee.Image = Image.FromStream(Misc.streamBotTee);
+      buttonBotTee.Image = Misc.ImageFromStart(Misc.streamBotTee);
       buttonBotTee.Size = new Size(22, 22);
 
       buttonBotTee.Click += new EventHandler(button_Click);
@@ -97,7 +97,7 @@ namespace ZalsaTec
       buttonLeftTee.Cursor = Cursors.Hand;
       buttonLeftTee.Location = new Point(0, 21);
       buttonLeftTee.Name = "buttonLeftTee";
-      buttonLeftTee.Image = Image.FromStream(Misc.streamLeftTee);
+      buttonLeftTee.Image = Misc.ImageFromStart(Misc.streamLeftTee);
       buttonLeftTee.Size = new Size(22, 22);
 
       buttonLeftTee.Click += new EventHandler(button_Click);
@@ -107,7 +107,7 @@ namespace ZalsaTec
       buttonRightTee.Cursor = Cursors.Hand;
       buttonRightTee.Location = new Point(42, 21);
       buttonRightTee.Name = "buttonRightTee";
-      buttonRightTee.Image = Image.FromStream(Misc.streamRightTee);
+      buttonRightTee.Image = Misc.ImageFromStart(Misc.streamRightTee);
       buttonRightTee.Size = new Size(22, 22);
 
       buttonRightTee.Click += new EventHandler(button_Click);
@@ -117,7 +117,7 @@ namespace ZalsaTec
       buttonTopLeftCorn.Cursor = Cursors.Hand;
       buttonTopLeftCorn.Location = new Point(0, 0);
       buttonTopLeftCorn.Name = "buttonTopLeftCorn";
-      buttonTopLeftCorn.Image = Image.FromStream(Misc.streamTopLeftCorn);
+      buttonTopLeftCorn.Image = Misc.ImageFromStart(Misc.streamTopLeftCorn);
       buttonTopLeftCorn.Size = new Size(22, 22);
 
       buttonTopLeftCorn.Click += new EventHandler(button_Click);
@@ -127,7 +127,7 @@ namespace ZalsaTec
       buttonBotLeftCorn.Cursor = Cursors.Hand;
       buttonBotLeftCorn.Location = new Point(0, 42);
       buttonBotLeftCorn.Name = "buttonBotLeftCorn";
-      buttonBotLeftCorn.Image = Image.FromStream(Misc.streamBotLeftCorn);
+      buttonBotLeftCorn.Image = Misc.ImageFromStart(Misc.streamBotLeftCorn);
       buttonBotLeftCorn.Size = new Size(22, 22);
 
       buttonBotLeftCorn.Click += new EventHandler(button_Click);
@@ -137,7 +137,7 @@ namespace ZalsaTec
       buttonTopRightCorn.Cursor = Cursors.Hand;
       buttonTopRightCorn.Location = new Point(42, 0);
       buttonTopRightCorn.Name = "buttonZoomIn";
-      buttonTopRightCorn.Image = Image.FromStream(Misc.streamTopRightCorn);
+      buttonTopRightCorn.Image = Misc.ImageFromStart(Misc.streamTopRightCorn);
       buttonTopRightCorn.Size = new Size(22, 22);
 
       buttonTopRightCorn.Click += new EventHandler(button_Click);
@@ -147,7 +147,7 @@ namespace ZalsaTec
       buttonBotRightCorn.Cursor = Cursors.Hand;
       buttonBotRightCorn.Location = new Point(42, 42);
       buttonBotRightCorn.Name = "buttonBotRightCorn";
-      buttonBotRightCorn.Image = Image.FromStream(Misc.streamBotRightCorn);
+      buttonBotRightCorn.Image = Misc.ImageFromStart(Misc.streamBotRightCorn);
       buttonBotRightCorn.Size = new Size(22, 22);
 
       buttonBotRightCorn.Click += new EventHandler(button_Click);
@@ -159,7 +159,7 @@ namespace ZalsaTec
       // same 21 px step.
       buttonNone.Location = new Point(0, 63);
       buttonNone.Name = "buttonNone";
-      buttonNone.Image = Image.FromStream(Misc.streamNone);
+      buttonNone.Image = Misc.ImageFromStart(Misc.streamNone);
       buttonNone.Size = new Size(64, 22);
 
       buttonNone.Click += new EventHandler(button_Click);
@@ -209,16 +209,16 @@ namespace ZalsaTec
     {
       // Every branch decodes a fresh Image from the shared stream in Misc, so the parent gets its
       // own Image object for the cell.
-      if (sender.Equals(buttonPlus))      thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamPlusLit), "Plus");
-      else if (sender.Equals(buttonTopTee))    thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamTopTeeLit), "TopTee");
-      else if (sender.Equals(buttonBotTee))    thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamBotTeeLit), "BotTee");
-      else if (sender.Equals(buttonLeftTee))   thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamLeftTeeLit), "LeftTee");
-      else if (sender.Equals(buttonRightTee)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamRightTeeLit), "RightTee");
-      else if (sender.Equals(buttonTopLeftCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamTopLeftCornLit), "TopLeftCorn");
-      else if (sender.Equals(buttonBotLeftCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamBotLeftCornLit), "BotLeftCorn");
-      else if (sender.Equals(buttonTopRightCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamTopRightCornLit), "TopRightCorn");
-      else if (sender.Equals(buttonBotRightCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamBotRightCornLit), "BotRightCorn");
-      else if (sender.Equals(buttonNone)) thisParent.updateMarkerTypeCell(thisImageCell, Image.FromStream(Misc.streamNoneLit), "None");
+      if (sender.Equals(buttonPlus))      thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamPlusLit), "Plus");
+      else if (sender.Equals(buttonTopTee))    thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamTopTeeLit), "TopTee");
+      else if (sender.Equals(buttonBotTee))    thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamBotTeeLit), "BotTee");
+      else if (sender.Equals(buttonLeftTee))   thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamLeftTeeLit), "LeftTee");
+      else if (sender.Equals(buttonRightTee)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamRightTeeLit), "RightTee");
+      else if (sender.Equals(buttonTopLeftCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamTopLeftCornLit), "TopLeftCorn");
+      else if (sender.Equals(buttonBotLeftCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamBotLeftCornLit), "BotLeftCorn");
+      else if (sender.Equals(buttonTopRightCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamTopRightCornLit), "TopRightCorn");
+      else if (sender.Equals(buttonBotRightCorn)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamBotRightCornLit), "BotRightCorn");
+      else if (sender.Equals(buttonNone)) thisParent.updateMarkerTypeCell(thisImageCell, Misc.ImageFromStart(Misc.streamNoneLit), "None");
 
 
       // Runs whether or not a branch matched. A sender that matches no tile closes the palette
@@ -234,16 +234,16 @@ namespace ZalsaTec
     {
       // Each hover builds a new Image from the stream rather than caching one. Both this handler
       // and button_MouseLeave must read the matching stream pair for the same tile.
-      if (sender.Equals(buttonPlus))      buttonPlus.Image = Image.FromStream(Misc.streamPlusLit);
-      else if (sender.Equals(buttonTopTee))    buttonTopTee.Image = Image.FromStream(Misc.streamTopTeeLit);
-      else if (sender.Equals(buttonBotTee))    buttonBotTee.Image = Image.FromStream(Misc.streamBotTeeLit);
-      else if (sender.Equals(buttonLeftTee))   buttonLeftTee.Image = Image.FromStream(Misc.streamLeftTeeLit);
-      else if (sender.Equals(buttonRightTee)) buttonRightTee.Image = Image.FromStream(Misc.streamRightTeeLit);
-      else if (sender.Equals(buttonTopLeftCorn)) buttonTopLeftCorn.Image = Image.FromStream(Misc.streamTopLeftCornLit);
-      else if (sender.Equals(buttonBotLeftCorn)) buttonBotLeftCorn.Image = Image.FromStream(Misc.streamBotLeftCornLit);
-      else if (sender.Equals(buttonTopRightCorn)) buttonTopRightCorn.Image = Image.FromStream(Misc.streamTopRightCornLit);
-      else if (sender.Equals(buttonBotRightCorn)) buttonBotRightCorn.Image = Image.FromStream(Misc.streamBotRightCornLit);
-      else if (sender.Equals(buttonNone))     buttonNone.Image = Image.FromStream(Misc.streamNoneLit);
+      if (sender.Equals(buttonPlus))      buttonPlus.Image = Misc.ImageFromStart(Misc.streamPlusLit);
+      else if (sender.Equals(buttonTopTee))    buttonTopTee.Image = Misc.ImageFromStart(Misc.streamTopTeeLit);
+      else if (sender.Equals(buttonBotTee))    buttonBotTee.Image = Misc.ImageFromStart(Misc.streamBotTeeLit);
+      else if (sender.Equals(buttonLeftTee))   buttonLeftTee.Image = Misc.ImageFromStart(Misc.streamLeftTeeLit);
+      else if (sender.Equals(buttonRightTee)) buttonRightTee.Image = Misc.ImageFromStart(Misc.streamRightTeeLit);
+      else if (sender.Equals(buttonTopLeftCorn)) buttonTopLeftCorn.Image = Misc.ImageFromStart(Misc.streamTopLeftCornLit);
+      else if (sender.Equals(buttonBotLeftCorn)) buttonBotLeftCorn.Image = Misc.ImageFromStart(Misc.streamBotLeftCornLit);
+      else if (sender.Equals(buttonTopRightCorn)) buttonTopRightCorn.Image = Misc.ImageFromStart(Misc.streamTopRightCornLit);
+      else if (sender.Equals(buttonBotRightCorn)) buttonBotRightCorn.Image = Misc.ImageFromStart(Misc.streamBotRightCornLit);
+      else if (sender.Equals(buttonNone))     buttonNone.Image = Misc.ImageFromStart(Misc.streamNoneLit);
     }
 
     /// <summary>
@@ -252,16 +252,16 @@ namespace ZalsaTec
     /// </summary>
     private void button_MouseLeave(object sender, EventArgs e)
     {
-      if (sender.Equals(buttonPlus))      buttonPlus.Image = Image.FromStream(Misc.streamPlus);
-      else if (sender.Equals(buttonTopTee))    buttonTopTee.Image = Image.FromStream(Misc.streamTopTee);
-      else if (sender.Equals(buttonBotTee))    buttonBotTee.Image = Image.FromStream(Misc.streamBotTee);
-      else if (sender.Equals(buttonLeftTee))   buttonLeftTee.Image = Image.FromStream(Misc.streamLeftTee);
-      else if (sender.Equals(buttonRightTee)) buttonRightTee.Image = Image.FromStream(Misc.streamRightTee);
-      else if (sender.Equals(buttonTopLeftCorn)) buttonTopLeftCorn.Image = Image.FromStream(Misc.streamTopLeftCorn);
-      else if (sender.Equals(buttonBotLeftCorn)) buttonBotLeftCorn.Image = Image.FromStream(Misc.streamBotLeftCorn);
-      else if (sender.Equals(buttonTopRightCorn)) buttonTopRightCorn.Image = Image.FromStream(Misc.streamTopRightCorn);
-      else if (sender.Equals(buttonBotRightCorn)) buttonBotRightCorn.Image = Image.FromStream(Misc.streamBotRightCorn);
-      else if (sender.Equals(buttonNone))     buttonNone.Image = Image.FromStream(Misc.streamNone);
+      if (sender.Equals(buttonPlus))      buttonPlus.Image = Misc.ImageFromStart(Misc.streamPlus);
+      else if (sender.Equals(buttonTopTee))    buttonTopTee.Image = Misc.ImageFromStart(Misc.streamTopTee);
+      else if (sender.Equals(buttonBotTee))    buttonBotTee.Image = Misc.ImageFromStart(Misc.streamBotTee);
+      else if (sender.Equals(buttonLeftTee))   buttonLeftTee.Image = Misc.ImageFromStart(Misc.streamLeftTee);
+      else if (sender.Equals(buttonRightTee)) buttonRightTee.Image = Misc.ImageFromStart(Misc.streamRightTee);
+      else if (sender.Equals(buttonTopLeftCorn)) buttonTopLeftCorn.Image = Misc.ImageFromStart(Misc.streamTopLeftCorn);
+      else if (sender.Equals(buttonBotLeftCorn)) buttonBotLeftCorn.Image = Misc.ImageFromStart(Misc.streamBotLeftCorn);
+      else if (sender.Equals(buttonTopRightCorn)) buttonTopRightCorn.Image = Misc.ImageFromStart(Misc.streamTopRightCorn);
+      else if (sender.Equals(buttonBotRightCorn)) buttonBotRightCorn.Image = Misc.ImageFromStart(Misc.streamBotRightCorn);
+      else if (sender.Equals(buttonNone))     buttonNone.Image = Misc.ImageFromStart(Misc.streamNone);
     }
   }
 }

@@ -76,13 +76,19 @@ namespace MapGeoref.Tests
             return said;
         }
 
-        /// <summary>Add-mark mode, then a click on the map view over scan pixel uv.</summary>
-        public static void ClickMark(MainForm form, Point uv)
+        /// <summary>The map view's mouse event at scan pixel uv.</summary>
+        public static MouseEventArgs OnMap(MainForm form, Point uv)
         {
             Point p = (Point)typeof(NavigationPanel).GetMethod("mapToScreen", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(form.NavPanel, new object[] { uv });
+            return new MouseEventArgs(MouseButtons.Left, 1, p.X - form.NavPanel.Width, p.Y - form.NavPanel.Height, 0);
+        }
+
+        /// <summary>Add-mark mode, then a click on the map view over scan pixel uv.</summary>
+        public static void ClickMark(MainForm form, Point uv)
+        {
             form.NavPanel.addControlPointButtonPressed();
-            Raise(form.NavPanel.mouseTrackPanel, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X - form.NavPanel.Width, p.Y - form.NavPanel.Height, 0));
+            Raise(form.NavPanel.mouseTrackPanel, "OnMouseDown", OnMap(form, uv));
         }
 
         /// <summary>Types text into a grid cell and leaves it.</summary>

@@ -73,6 +73,11 @@ namespace MapGeoref.Tests
             Assert.Contains("aux_Rotated.tif", App.Dismissing(() => made = make.Invoke(georef, null), DialogResult.Cancel));
             Assert.Equal(DialogResult.Cancel, made);
             Assert.True(File.Exists(Path.ChangeExtension(scan, null) + "_Rotated.tif"));
+            // The WKT of a geographic system reaches gdal_translate whole.
+            georef = form.MakeGeoref();
+            georef.useWKT = true;
+            App.Dismissing(() => made = make.Invoke(georef, null));
+            Assert.Equal(DialogResult.Yes, made);
 
             ToolStripMenuItem grid = App.Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid");
             grid.Checked = true;
@@ -157,7 +162,7 @@ namespace MapGeoref.Tests
                     busy = true;
                     top.BeginInvoke(new Action(() => { next.PerformClick(); busy = false; }));
                 }
-                else if (top != null) top.Close();
+                else if (top != null && !(top is OpenImageForm)) top.Close();     // not the scan dialog while its file dialog closes
             };
             timer.Start();
             try { App.Get<ToolStripMenuItem>(form, typeof(MainForm), "OpenScanImage").PerformClick(); }
@@ -170,7 +175,61 @@ namespace MapGeoref.Tests
             Assert.Equal(Color.Black.ToArgb(), Misc.imageFile.ThumbImage.GetPixel(1000, 750).ToArgb());
             App.ClickMark(form, new Point(2000, 1500));
             Assert.Equal(new Point(2000, 1500), form.ControlMarks[0].MarkUV);
+            // A double click zooms in on the point clicked.
+            App.Raise(form.NavPanel.mouseTrackPanel, "OnDoubleClick", App.OnMap(form, new Point(2000, 1500)));
+            MouseEventArgs centre = App.OnMap(form, new Point(2000, 1500));
+            Assert.InRange(centre.X - form.NavPanel.mouseTrackPanel.Width / 2, -4, 4);
+            Assert.InRange(centre.Y - form.NavPanel.mouseTrackPanel.Height / 2, -4, 4);
             App.Dismissing(form.Close);
+        }
+
+        [Fact]
+        public void ScansAreReadWithTheirResolutionInEitherUnitAndTheirFirstThreeBands()
+        {
+            string rgba = Path.Combine(Path.GetTempPath(), "rgba.png"), cm = Path.Combine(Path.GetTempPath(), "percm.tif");
+            using (Bitmap b = new Bitmap(40, 30, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                b.SetPixel(10, 10, Color.FromArgb(255, 200, 100, 50));
+                b.Save(rgba, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            ImageFile file = new ImageFile();
+            Assert.NotNull(file.LoadImages(rgba, rgba));
+            Assert.Equal(Color.FromArgb(200, 100, 50).ToArgb(), file.ExtractScanRectangle(new Rectangle(10, 10, 5, 5)).GetPixel(0, 0).ToArgb());
+            int u, v;
+            Assert.False(file.LL2UV(-120, 40, out u, out v));
+
+            System.Diagnostics.Process.Start("gdal_translate", "-q -mo TIFFTAG_XRESOLUTION=118 -mo TIFFTAG_YRESOLUTION=118 -mo TIFFTAG_RESOLUTIONUNIT=3 " + rgba + " " + cm).WaitForExit();
+            file = new ImageFile();
+            Assert.NotNull(file.LoadImages(cm, rgba));
+            Assert.Equal(118 * 2.54, file.DPI, 9);
+        }
+
+        [Fact]
+        public void ProjectionNumbersAndOutputsKeepTheirDotUnderACommaLocale()
+        {
+            System.Globalization.CultureInfo was = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                MainForm form = App.Start();
+                string proj4;
+                Misc.ExportToProj4(form.MapInfo.ProjList[0].SRS, out proj4);
+                Assert.Contains("+lat_0=37.5 ", proj4);
+                Assert.Equal("29,5", App.Find<TextBox>(form.MapInfo.MapInfoHolder, "TB_lat1").Text);
+
+                string scan = App.Scan("comma");
+                App.Open(form, scan);
+                App.UseEpsg(form, "4326");
+                App.CornerMarks(form);
+                App.ClickMark(form, App.Crossing(1, 1));
+                App.Type(form, 4, "Longitude", "-119,5");
+                App.Dismissing(App.Get<ToolStripMenuItem>(form, typeof(MainForm), "SaveAuxXml").PerformClick);
+                Assert.Contains("<Double>100.5</Double>", File.ReadAllText(scan + ".aux.xml"));
+                App.Dismissing(() => typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.MakeGeoref(), null));
+                Assert.Contains(" -GCP 300 300 -119.500 39.000", File.ReadAllText(Path.GetTempPath() + "batch1.bat"));
+                App.Dismissing(form.Close);
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = was; }
         }
     }
 }

@@ -45,7 +45,7 @@ namespace MapGeoref.Tests
 
             App.Find<TextBox>(holder, "TB_Proj4").Text = "+proj=nonsense";
             Assert.Contains("can't interpret", App.Dismissing(() => App.Find<Button>(holder, "BTN_ApplyProj4").PerformClick()));
-            Assert.Contains("Albers", Wkt(form));
+            Assert.Contains("Lambert_Azimuthal_Equal_Area", Wkt(form));
             form.Close();
         }
 

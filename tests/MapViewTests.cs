@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -80,6 +81,7 @@ namespace MapGeoref.Tests
             Assert.Equal(4, form.ControlMarks.Count);
             Assert.Equal(4, form.dgv.RowCount);
             Assert.Equal(0, form.CurrentMarkerNum);
+            Assert.Same(form.ControlMarks[0], Assert.Single(form.WorkingBoxPanel.Controls.Cast<Control>()));
             Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(2, 0));
             for (int i = 0; i < 4; i++) Assert.Equal(form.ControlMarks[i].MarkUV.X, form.dgv.Rows[i].Cells["U"].Value);
             Assert.True(form.LSfit.IsValid);
@@ -99,6 +101,29 @@ namespace MapGeoref.Tests
             Assert.Contains("Remove both control points?", App.Dismissing(() => Menu(form, "Delete All Control Points"), DialogResult.Yes));
             Assert.Empty(form.ControlMarks);
             Assert.Equal(0, form.dgv.RowCount);
+
+            // With no marks Escape still leaves the grid, and the deformation grid waits for a fit.
+            object[] escape = { new Message(), Keys.Escape };
+            Assert.True((bool)typeof(DGV).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.dgv, escape));
+            App.Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid").Checked = true;
+            Assert.True(form.WantDeformationGrid);
+            App.Dismissing(form.Close);
+        }
+
+        [Fact]
+        public void TheScanAngleOfTwoMarksDoesNotDependOnTheirOrder()
+        {
+            MainForm form = App.Start();
+            App.Open(form, App.Scan("angle"));
+            App.UseEpsg(form, "4326");
+            App.ClickMark(form, new Point(100, 102));
+            App.ClickMark(form, new Point(300, 100));
+            App.Type(form, 0, "Longitude", "-120");
+            App.Type(form, 1, "Longitude", "-119");
+            App.Type(form, 0, "Latitude", "40");
+            App.Type(form, 1, "Latitude", "40");
+            Assert.False(form.LSfit.IsValid);
+            Assert.Equal(System.Math.Atan2(2, 200), Misc.imageFile.ScanAngle, 9);
             App.Dismissing(form.Close);
         }
     }

@@ -37,7 +37,13 @@ namespace MapGeoref.Tests
 
             App.ClickMark(form, new Point(504, 96));
             App.ClickMark(form, new Point(496, 504));
-            Misc.activeRegion = new Rectangle(400, 0, 200, 200);
+            // A region dragged left of the press point and then back to its right ends at the press point.
+            form.NavPanel.regionDefining = true;
+            App.Raise(form.NavPanel.mouseTrackPanel, "OnMouseDown", App.OnMap(form, new Point(400, 0)));
+            App.Raise(form.NavPanel.mouseTrackPanel, "OnMouseMove", App.OnMap(form, new Point(200, 100)));
+            App.Raise(form.NavPanel.mouseTrackPanel, "OnMouseMove", App.OnMap(form, new Point(600, 200)));
+            App.Raise(form.NavPanel.mouseTrackPanel, "OnMouseUp", App.OnMap(form, new Point(600, 200)));
+            Assert.Equal(new Rectangle(400, 0, 200, 200), Misc.activeRegion);
             App.Dismissing(form.BtnSearchActive.PerformClick);
             Assert.Equal(new Point(500, 100), form.ControlMarks[3].MarkUV);
             Assert.Equal(new Point(496, 504), form.ControlMarks[4].MarkUV);

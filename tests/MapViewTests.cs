@@ -41,10 +41,10 @@ namespace MapGeoref.Tests
             Assert.Contains("Save the control marks first?", App.Dismissing(form.Close));
         }
 
-        static void Key(MainForm form, Keys key)
+        static bool Key(Control target, Keys key)
         {
             object[] args = { new Message(), key };
-            typeof(NavigationPanel).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.NavPanel, args);
+            return (bool)target.GetType().GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
         }
 
         /// <summary>Picks an item of the grid's context menu, as its click handler gets it.</summary>
@@ -69,15 +69,15 @@ namespace MapGeoref.Tests
             Assert.Equal(DMSDD.ToDisplayString(-119.5, true), form.dgv.Rows[4].Cells["Longitude"].Value);
             Assert.Equal(-119.5, form.ControlMarks[4].MarkLonLat.X);
             Assert.NotEqual(0.0, form.dgv.Rows[4].Cells["Error"].Value);
-            Key(form, Keys.Tab);
+            Key(form.NavPanel, Keys.Tab);
             Assert.Equal(0, form.CurrentMarkerNum);
-            Key(form, Keys.Tab);
+            Key(form.NavPanel, Keys.Tab);
             Assert.Equal(1, form.CurrentMarkerNum);
             Assert.True(form.dgv.Rows[1].Selected);
             Assert.Same(form.ControlMarks[1], form.WorkingBoxPanel.Controls[0]);
             Assert.False(form.dgv.IsCurrentCellInEditMode);
             Assert.True(map.Focused);
-            Key(form, Keys.Delete);
+            Key(form.NavPanel, Keys.Delete);
             Assert.Equal(4, form.ControlMarks.Count);
             Assert.Equal(4, form.dgv.RowCount);
             Assert.Equal(0, form.CurrentMarkerNum);
@@ -87,11 +87,11 @@ namespace MapGeoref.Tests
             Assert.True(form.LSfit.IsValid);
             Assert.False(form.dgv.IsCurrentCellInEditMode);
             Assert.True(map.Focused);
-            Key(form, Keys.Delete);
+            Key(form.NavPanel, Keys.Delete);
             Assert.DoesNotContain(form.ControlMarks, m => m.MarkUV == App.Crossing(0, 0));
             Assert.True(map.Focused);
 
-            Key(form, Keys.Back);
+            Key(form.NavPanel, Keys.Back);
             Assert.Equal(2, form.CurrentMarkerNum);
             Assert.True(form.dgv.Rows[2].Selected);
             Menu(form, "Delete Control Point");
@@ -103,8 +103,7 @@ namespace MapGeoref.Tests
             Assert.Equal(0, form.dgv.RowCount);
 
             // With no marks Escape still leaves the grid, and the deformation grid waits for a fit.
-            object[] escape = { new Message(), Keys.Escape };
-            Assert.True((bool)typeof(DGV).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.dgv, escape));
+            Assert.True(Key(form.dgv, Keys.Escape));
             App.Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid").Checked = true;
             Assert.True(form.WantDeformationGrid);
             App.Dismissing(form.Close);

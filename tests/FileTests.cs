@@ -12,6 +12,9 @@ namespace MapGeoref.Tests
 {
     public class FileTests
     {
+        /// <summary>Georef's step that writes and runs the batch of the ticked outputs.</summary>
+        static readonly MethodInfo MakeOutputFiles = typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic);
+
         [Fact]
         public void SavedControlPointsOpenAgainWithTheSameFit()
         {
@@ -54,9 +57,8 @@ namespace MapGeoref.Tests
             Assert.Equal(Path.GetDirectoryName(scan) + "\\", georef.outputFolder);
             Assert.Equal("Projected and rotated 0.00 degrees to match scan orientation", App.Find<CheckBox>(georef, "cb_Rotated").Text);
             App.Find<CheckBox>(georef, "cb_Projected").Checked = App.Find<CheckBox>(georef, "cb_Rotated").Checked = true;
-            MethodInfo make = typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic);
             object made = null;
-            App.Dismissing(() => made = make.Invoke(georef, null));
+            App.Dismissing(() => made = MakeOutputFiles.Invoke(georef, null));
             Assert.Equal(DialogResult.Yes, made);
             string batch = File.ReadAllText(Path.GetTempPath() + "batch1.bat");
             Assert.Equal(5, batch.Split(new[] { " -GCP " }, System.StringSplitOptions.None).Length - 1);
@@ -70,13 +72,13 @@ namespace MapGeoref.Tests
                 if (output != "_GCP") Assert.Contains("+proj=longlat", info.proj4);
             }
             // Made again, the outputs are named before they are replaced, and Cancel keeps them.
-            Assert.Contains("aux_Rotated.tif", App.Dismissing(() => made = make.Invoke(georef, null), DialogResult.Cancel));
+            Assert.Contains("aux_Rotated.tif", App.Dismissing(() => made = MakeOutputFiles.Invoke(georef, null), DialogResult.Cancel));
             Assert.Equal(DialogResult.Cancel, made);
             Assert.True(File.Exists(Path.ChangeExtension(scan, null) + "_Rotated.tif"));
             // The WKT of a geographic system reaches gdal_translate whole.
             georef = form.MakeGeoref();
             georef.useWKT = true;
-            App.Dismissing(() => made = make.Invoke(georef, null));
+            App.Dismissing(() => made = MakeOutputFiles.Invoke(georef, null));
             Assert.Equal(DialogResult.Yes, made);
 
             ToolStripMenuItem grid = App.Get<ToolStripMenuItem>(form, typeof(MainForm), "DeformationGrid");
@@ -225,7 +227,7 @@ namespace MapGeoref.Tests
                 App.Type(form, 4, "Longitude", "-119,5");
                 App.Dismissing(App.Get<ToolStripMenuItem>(form, typeof(MainForm), "SaveAuxXml").PerformClick);
                 Assert.Contains("<Double>100.5</Double>", File.ReadAllText(scan + ".aux.xml"));
-                App.Dismissing(() => typeof(Georef).GetMethod("MakeOutputFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.MakeGeoref(), null));
+                App.Dismissing(() => MakeOutputFiles.Invoke(form.MakeGeoref(), null));
                 Assert.Contains(" -GCP 300 300 -119.500 39.000", File.ReadAllText(Path.GetTempPath() + "batch1.bat"));
                 App.Dismissing(form.Close);
             }
